@@ -1,0 +1,12 @@
+using tk2dRuntime;
+
+namespace TimeManagerEngine
+{
+	public enum tk2dTrancateStyle
+	{
+		kNone,
+		kTrancateLeft,
+		kTrancateCenter,
+		kTrancateRight
+	}
+}

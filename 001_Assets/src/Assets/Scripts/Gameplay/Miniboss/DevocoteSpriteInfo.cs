@@ -1,0 +1,9 @@
+namespace Assets.Scripts.Objects.MapObjects {
+	[System.SerializableAttribute]
+	public class DevocoteSpriteInfo {
+		
+		public string spriteName;
+		
+		public int devocoteType;
+	}
+}

@@ -1,0 +1,24 @@
+using UnityEngine;
+
+namespace TimeManagerEngine
+{
+    public class FiremanAnimationEvents : MonoBehaviour
+    {
+        public Fireman target;
+
+        public void WaterHitFinished()
+        {
+            target.WaterHitFinished();
+        }
+
+        public void HonkOnEnemyDone()
+        {
+            target.HonkOnEnemyDone();
+        }
+
+        public void HonkFinished()
+        {
+            target.HonkFinished();
+        }
+    }
+}

@@ -1,0 +1,6 @@
+using TimeManagerEngine;
+
+namespace Tutorial.TutorialImplementations
+{
+    public sealed class TutorialImplementation03 : TutorialImplementationHiddenButton<House> { }
+}

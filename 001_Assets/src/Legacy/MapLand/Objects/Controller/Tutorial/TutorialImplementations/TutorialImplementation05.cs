@@ -1,0 +1,8 @@
+using TimeManagerEngine;
+
+namespace Tutorial.TutorialImplementations
+{
+    public class TutorialImplementation05 : TutorialImplementationHiddenButton<Obstacle>
+    {    
+    }
+}

@@ -1,0 +1,4 @@
+namespace Tutorial.TutorialImplementations
+{
+    public sealed class TutorialImplementation18 : TimeManagerEngine.TutorialImplementationHiddenButton<HiddenObject> { }
+}

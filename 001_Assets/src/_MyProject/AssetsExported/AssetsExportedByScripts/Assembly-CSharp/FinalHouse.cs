@@ -1,0 +1,23 @@
+#pragma warning disable 108,114
+
+namespace GnomesGarden.Objects.MapObjects {
+    using TimeManagerEngine;
+    using UnityEngine;
+
+    public sealed class FinalHouse : HighGradableObject
+    {
+        protected override void HighStateReached()
+        {
+            TaskManager.Instance.OnFinalHouseHighGrade();
+        }
+
+        public override void Upgrade()
+        {
+            base.Upgrade();
+            if (CurrentStep == 1)
+            {
+                base.GetComponentsInChildren<ParticleSystem>().ToList<ParticleSystem>().ForEach(p => p.gameObject.SetActive(false));
+            }
+        }
+    }
+}
