@@ -1,0 +1,37 @@
+namespace TimeManagerEngine
+{
+	public enum AchievementType
+	{
+		Sinker,
+		Gardener,
+		Builder,
+		NatureUnity,
+		FirstSeed,
+		SecondSeed,
+		ThirdSeed,
+		FourthSeed,
+		FifthSeed,
+		SixthSeed,
+		SeventhSeed,
+		MusicLover,
+		Pupil,
+		TimeMasters,
+		Architect,
+		Lifeguard,
+		Wizard,
+		Boatman,
+		FathersDaughter,
+		Expert01,
+		Expert02,
+		Expert03,
+		AllTrophies,
+		Sheep,
+		BigPortal,
+		MovableObst,
+		Fern,
+		Mushroom,
+		GardensofBabylon,
+		FlowerAltar,
+		Lighthouse
+	}
+}

@@ -1,0 +1,41 @@
+namespace TimeManagerEngine
+{
+	public enum AudioClipId
+	{
+		music_comics,
+		music_main_menu,
+		sound_achievement_earn,
+		sound_altar,
+		sound_bonus_freeze,
+		sound_bonus_ready,
+		sound_bonus_speed,
+		sound_bonus_work,
+		sound_btn_click,
+		sound_chest_click,
+		sound_chest_die,
+		sound_clocking,
+		sound_druid_cast,
+		sound_druid_start_walk,
+		sound_farming_resources,
+		sound_fern_opened,
+		sound_fireman_horn,
+		sound_fireman_start_walk,
+		sound_fireman_water,
+		sound_firework,
+		sound_humorist_start_walk,
+		sound_mission_completed,
+		sound_no_enough_resources,
+		sound_portal,
+		sound_produce_crystal,
+		sound_produce_food,
+		sound_produce_stone,
+		sound_produce_wood,
+		sound_resources_picked,
+		sound_task_completed,
+		sound_well,
+		sound_worker_build,
+		sound_worker_cut,
+		sound_worker_mine,
+		sound_worker_start_walk
+	}
+}

@@ -1,0 +1,8 @@
+namespace TimeManagerEngine
+{
+	public enum Mode
+	{
+		Standart,
+		Easy
+	}
+}

@@ -1,0 +1,158 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using TimeManagerEngine;
+using UnityEngine;
+
+namespace Host
+{
+    /// Plays the Unity player's part: makes the global objects once, loads scenes through their builders,
+    /// runs frames and takes the typed commands.
+    public class GameHost
+    {
+        /// Frames run after each click, type or key, so that what it started can be seen.
+        public const float SettleSeconds = 0.5f;
+
+        public static string FindStreamingAssets()
+        {
+            for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+            {
+                string path = Path.Combine(dir.FullName, "001_Assets", "src", "Assets", "StreamingAssets");
+                if (Directory.Exists(path)) return path;
+            }
+            throw new DirectoryNotFoundException("001_Assets/src/Assets/StreamingAssets");
+        }
+
+        public static string DefaultPrefsFile()
+        {
+            string env = Environment.GetEnvironmentVariable("PLAYERPREFS_FILE");
+            if (!string.IsNullOrEmpty(env)) return env;
+            string dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "GnomesGarden");
+            Directory.CreateDirectory(dir);
+            return Path.Combine(dir, "playerprefs.tsv");
+        }
+
+        /// Starts a fresh player at the MainMenu scene, with the profiles kept in prefsFile.
+        public void Start(string prefsFile, string firstScene = "MainMenu")
+        {
+            Runtime.Reset();
+            PlayerPrefs.FilePath = prefsFile;
+            PlayerPrefs.Reload();
+            Application.streamingAssetsPath = FindStreamingAssets();
+            Scenes.Register();
+            Scenes.CreateGlobals();
+            Runtime.LoadSceneNow(firstScene);
+            Runtime.Run(SettleSeconds);
+        }
+
+        public bool Quit { get { return Runtime.QuitRequested; } }
+
+        /// Runs one command line and returns what it prints besides the Debug output.
+        public string Execute(string line)
+        {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#")) return "";
+            string[] parts = line.Split(new[] { ' ' }, 2);
+            string arg = parts.Length > 1 ? parts[1].Trim() : "";
+            switch (parts[0])
+            {
+                case "click":
+                    tk2dUIItem item = FindActive(arg)?.GetComponent<tk2dUIItem>();
+                    if (item == null) return "no button " + arg;
+                    string result = item.SimulateClick() ? "" : arg + " is disabled";
+                    Runtime.Run(SettleSeconds);
+                    return result;
+                case "type":
+                    string[] nameText = arg.Split(new[] { ' ' }, 2);
+                    GameObject target = FindActive(nameText[0]);
+                    string text = nameText.Length > 1 ? nameText[1] : "";
+                    if (target != null && target.GetComponent<tk2dUITextInput>() != null)
+                        target.GetComponent<tk2dUITextInput>().Text = text;
+                    else if (target != null && target.GetComponent<tk2dUIScrollbar>() != null && float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out float percent))
+                        target.GetComponent<tk2dUIScrollbar>().Value = percent / 100f;
+                    else
+                        return "no input " + nameText[0];
+                    Runtime.Run(SettleSeconds);
+                    return "";
+                case "wait":
+                    if (!float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds)) return "wait SECONDS";
+                    Runtime.Run(seconds);
+                    return "";
+                case "key":
+                    if (!Enum.TryParse(arg, true, out KeyCode key)) return "no key " + arg;
+                    Input.KeysDown.Add(key);
+                    Runtime.Step();
+                    Input.KeysDown.Clear();
+                    Runtime.Run(SettleSeconds);
+                    return "";
+                case "screen":
+                    return Screen();
+                case "quit":
+                    Runtime.QuitRequested = true;
+                    return "";
+                default:
+                    return "commands: click NAME, type NAME TEXT, wait SECONDS, key KEYCODE, screen, quit";
+            }
+        }
+
+        /// The active object whose name or path is `name`.
+        public static GameObject FindActive(string name)
+        {
+            return Runtime.Objects.Where(o => o.activeInHierarchy)
+                .FirstOrDefault(o => o.name == name || (o.transform.GetPath() + "/").EndsWith("/" + name + "/"));
+        }
+
+        public static T Find<T>(string name) where T : Component
+        {
+            GameObject go = FindActive(name);
+            return go == null ? null : go.GetComponent<T>();
+        }
+
+        /// The text screen: scene, windows shown, and each active text, sprite, input and button state by path.
+        public string Screen()
+        {
+            var sb = new StringBuilder();
+            sb.AppendLine("scene: " + Application.loadedLevelName);
+            var windows = Runtime.Objects.Where(o => o.activeInHierarchy && o.GetComponent<wqWindow>() != null).Select(o => o.name);
+            sb.AppendLine("windows: " + string.Join(", ", windows));
+            foreach (GameObject root in Runtime.Roots.ToList()) Describe(root, sb);
+            return sb.ToString().TrimEnd();
+        }
+
+        static void Describe(GameObject go, StringBuilder sb)
+        {
+            if (!go.activeInHierarchy) return;
+            var states = new List<string>();
+            var text = go.GetComponent<tk2dTextMesh>();
+            if (text != null && text.text.Length > 0) states.Add("\"" + text.text + "\"");
+            var sprite = go.GetComponent<tk2dBaseSprite>();
+            if (sprite != null && sprite.SpriteName.Length > 0) states.Add("sprite " + sprite.SpriteName + (sprite.alpha < 1f ? " alpha " + sprite.alpha.ToString("0.##", CultureInfo.InvariantCulture) : ""));
+            var input = go.GetComponent<tk2dUITextInput>();
+            if (input != null) states.Add("input \"" + input.Text + "\"");
+            var bar = go.GetComponent<tk2dUIScrollbar>();
+            if (bar != null) states.Add("value " + Math.Round(bar.Value * 100));
+            var toggle = go.GetComponent<tk2dUIToggleButton>();
+            if (toggle != null) states.Add(toggle.IsOn ? "on" : "off");
+            var spriteButton = go.GetComponent<tk2dSpriteButton>();
+            if (spriteButton != null) states.Add(spriteButton.ButtonState.ToString());
+            var renderer = go.GetComponent<Renderer>();
+            if (renderer != null && renderer.material.mainTexture != null) states.Add("texture " + renderer.material.mainTexture.width + "x" + renderer.material.mainTexture.height);
+            foreach (var source in go.GetComponents<AudioSource>())
+                if (source.isPlaying && source.clip != null) states.Add("plays " + source.clip.name + " volume " + source.volume.ToString("0.##", CultureInfo.InvariantCulture));
+            if (go.GetComponent<tk2dUIItem>() != null) states.Add("button");
+            if (states.Count > 0) sb.AppendLine(go.transform.GetPath() + ": " + string.Join(", ", states));
+            foreach (Transform child in go.transform.children()) Describe(child.gameObject, sb);
+        }
+    }
+
+    static class TransformExtensions
+    {
+        public static IEnumerable<Transform> children(this Transform t)
+        {
+            for (int i = 0; i < t.childCount; i++) yield return t.GetChild(i);
+        }
+    }
+}
