@@ -233,6 +233,7 @@ namespace Host
             for (int i = 1; i <= 3; i++)
             {
                 var view = Make<GnomesGarden.GUI.AudioPlayerView>("Track" + i, music.transform);
+                Set(view, "objectsToHide", view.gameObject);
                 Set(view, "audioClipName", Text("Name", view.transform));
                 Set(view, "playButton", Button("Play", view.transform, view, "OnPlayButtonClicked").gameObject);
                 Set(view, "pauseButton", Button("Pause", view.transform, view, "OnPauseButtonClicked").gameObject);

@@ -201,8 +201,9 @@ namespace UnityEngine
             if (obj is GameObject go)
             {
                 foreach (Transform child in go.transform.children.ToArray()) DestroyNow(child.gameObject, messages);
-                foreach (Component c in go.components.ToArray()) DestroyNow(c, messages);
+                foreach (Component c in go.components.ToArray()) if (!(c is Transform)) DestroyNow(c, messages);
                 go.destroyed = true;
+                go.transform.destroyed = true;
                 if (go.transform.parentValue != null) go.transform.parentValue.children.Remove(go.transform);
             }
             else if (obj is Transform)

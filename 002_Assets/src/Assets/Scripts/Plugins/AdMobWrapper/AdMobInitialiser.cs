@@ -1,5 +1,4 @@
 using GoogleMobileAds.Api;
-using GoogleMobileAds;
 using Cyvatix.Core;
 using UnityEngine;
 

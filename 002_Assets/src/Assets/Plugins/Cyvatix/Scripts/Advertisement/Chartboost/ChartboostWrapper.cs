@@ -431,7 +431,7 @@ namespace Cyvatix.ChartboostWrapper
 							{
 								_connecting = false;
 
-								ConnectResult.SafeInvoke(this, new ActionResultEventArgs(false, "Connecting to Chartboost has been timeouted.", string.Empty));
+								ConnectResult.SafeInvoke(this, new ResultEventArgs(false, "Connecting to Chartboost has been timeouted."));
 							}
 							)
 						)
@@ -447,7 +447,7 @@ namespace Cyvatix.ChartboostWrapper
 
 					Debug.LogError(ex.Message);
 
-					ConnectResult.SafeInvoke(this, new ActionResultEventArgs(false, ex.Message, string.Empty));
+					ConnectResult.SafeInvoke(this, new ResultEventArgs(false, ex.Message));
 				}
 			}
 		}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Cyvatix.AdvertisingCore
+{
+    public interface IConnection
+    {
+        event EventHandler<ResultEventArgs> ConnectResult;
+
+        void Connect();
+    }
+}
