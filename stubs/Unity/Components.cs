@@ -68,9 +68,26 @@ namespace UnityEngine
     public class TrailRenderer : Renderer { public float time; }
     public class MeshFilter : Component { public Mesh mesh; public Mesh sharedMesh; }
 
-    public class Collider : Component { public bool enabled = true; }
+    public class Collider : Component
+    {
+        public bool enabled = true;
+        internal virtual bool Contains(Vector3 p)
+        {
+            Vector3 d = p - transform.position;
+            return Math.Abs(d.x) <= 50f && Math.Abs(d.y) <= 50f;
+        }
+    }
     public class MeshCollider : Collider { public Mesh sharedMesh; }
-    public class BoxCollider : Collider { public Vector3 size; public Vector3 center; }
+    public class BoxCollider : Collider
+    {
+        public Vector3 size = new Vector3(100f, 100f, 1f);
+        public Vector3 center;
+        internal override bool Contains(Vector3 p)
+        {
+            Vector3 d = p - transform.position - center;
+            return Math.Abs(d.x) <= size.x / 2f && Math.Abs(d.y) <= size.y / 2f;
+        }
+    }
     public class Collider2D : Behaviour { }
 
     public class Camera : Behaviour
@@ -188,8 +205,15 @@ namespace UnityEngine
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         public readonly List<string> triggers = new List<string>();
 
-        public static int StringToHash(string name) { return name == null ? 0 : name.Aggregate(17, (h, ch) => h * 31 + ch); }
+        static readonly Dictionary<int, string> names = new Dictionary<int, string>();
+        public static int StringToHash(string name)
+        {
+            int hash = name == null ? 0 : name.Aggregate(17, (h, ch) => h * 31 + ch);
+            names[hash] = name;
+            return hash;
+        }
         public void Play(string name) { PlayClip(name); }
+        public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0f) { PlayClip(names.TryGetValue(stateNameHash, out string n) ? n : null); }
         public void Play(string name, int layer, float normalizedTime) { PlayClip(name); }
         public void SetBool(string name, bool value) { bools[name] = value; }
         public bool GetBool(string name) { return bools.TryGetValue(name, out bool v) && v; }

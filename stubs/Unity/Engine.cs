@@ -153,7 +153,13 @@ namespace UnityEngine
 
     public static class Physics
     {
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance) { return new RaycastHit[0]; }
+        /// The enabled colliders of active objects whose box (BoxCollider size, else 100 x 100) holds the ray's x and y,
+        /// nearest first: the game's rays go along z.
+        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance = float.PositiveInfinity)
+        {
+            return Object.FindObjectsOfType<Collider>().Where(c => c.enabled && c.Contains(origin))
+                .OrderBy(c => Math.Abs(c.transform.position.z - origin.z)).Select(c => new RaycastHit { collider = c }).ToArray();
+        }
     }
     public struct RaycastHit
     {

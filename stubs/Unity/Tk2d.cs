@@ -34,6 +34,7 @@ public class tk2dSpriteCollectionData : MonoBehaviour
         definitions.Add(new tk2dSpriteDefinition { name = name });
         return definitions.Count - 1;
     }
+    public int GetSpriteIdByName(string name, int defaultValue) { return string.IsNullOrEmpty(name) ? defaultValue : GetSpriteIdByName(name); }
 }
 
 public class tk2dSpriteCollectionSize
@@ -87,6 +88,10 @@ public class tk2dBaseSprite : MonoBehaviour
         sprite.collection = collection;
         sprite._spriteId = spriteId;
         return sprite;
+    }
+    public static T AddComponent<T>(GameObject go, tk2dSpriteCollectionData collection, string spriteName) where T : tk2dBaseSprite
+    {
+        return AddComponent<T>(go, collection, collection == null ? 0 : collection.GetSpriteIdByName(spriteName));
     }
     public static GameObject CreateFromTexture<T>(Texture texture, tk2dSpriteCollectionSize size, Rect region, Vector2 anchor) where T : tk2dBaseSprite
     {

@@ -149,7 +149,7 @@ namespace TimeManagerEngine
 			PathPoint nextPoint = pathPoints[curPathPointInd].point;
 			ObjectPathPoint = curPoint;
 			curPath = GetPathToPoint(nextPoint);
-			StartRunToObject(this.temp, curPath);
+			StartRunToObject(this.temp, curPath, null);
 		}
 
 		public void PrepareForFireman()
@@ -194,7 +194,7 @@ namespace TimeManagerEngine
             StartRunToObject(delegate
             {
                 DeInit(true, 0.1f);
-            }, curPath);
+            }, curPath, null);
             animator.Play(kReturnToSpawnAnimationName);
         }
 

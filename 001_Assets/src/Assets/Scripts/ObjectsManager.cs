@@ -1,12 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Scripts.Chest;
-using Assets.Scripts.Converters.ConverterElements;
-using Assets.Scripts.Data.GameScene.Map.ObjectData;
 using Assets.Scripts.Objects;
 using Assets.Scripts.Objects.MapObjects;
-using Assets.Scripts.Objects.Quests;
-using Assets.Scripts.ResourceSystem;
 using GnomesGarden.Objects.MapObjects;
 using UnityEngine;
 
@@ -514,7 +509,7 @@ namespace TimeManagerEngine
                 }
             }
 
-            if (action == ActionType.Act_Res_Take && !obj.IsHall && (obj as Obstacle).creator != ObjectType.Common)
+            if (action == ActionType.Act_Res_Take && !obj.IsHall && (obj as Obstacle).creator != ObjectType.Obj_None)
             {
                 if ((obj as Obstacle).creator == ObjectType.Obj_Altar)
                 {

@@ -144,7 +144,7 @@ namespace TimeManagerEngine
 
 			ActionsQueueManager.I.WorkerFinishedWork(this, currentAction, target);
 			Obstacle obstacle = target as Obstacle;
-			if (obstacle != null && obstacle.creator != ObjectType.noType)
+			if (obstacle != null && obstacle.creator != ObjectType.Obj_None)
 			{
 				// Награда за добычу ресурса
 				if (obstacle.creator == ObjectType.Obj_Altar)

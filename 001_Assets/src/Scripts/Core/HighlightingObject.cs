@@ -123,7 +123,7 @@ namespace TimeManagerEngine
             }
 
             ActionType action = GameLogicManager.I.GetAvailableAction(currentBaseObj, true);
-            if (action == ActionType.None)
+            if (action == ActionType.Act_None)
             {
                 return false; //nothing to do
             }

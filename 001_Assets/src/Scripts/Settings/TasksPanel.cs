@@ -51,7 +51,7 @@ namespace TimeManagerEngine
 		{
 			for (i = 0; i < TaskManager.Instance.taskType.Length; i++)
 			{
-				if (!isTaskFinished[i] && TaskManager.Instance.taskType[i] != TaskType.kTask_NONE)
+				if (!isTaskFinished[i] && TaskManager.Instance.taskType[i] != (int)TaskType.NONE)
 				{
 					taskTotalAmount = Mathf.Max(0, TaskManager.Instance.taskAmount[i] - TaskManager.Instance.taskHaveAmount[i]);
 

@@ -39,7 +39,7 @@ namespace TimeManagerEngine
 			levelNumber.text = string.Format(LocalizationManager.GetLocalizedString("game_txt_level"), Player.Instance.CurrentLevel);
 			levelNumber.Commit();
 			
-			if (Player.Instance.CurrentMode == LevelMode.kLevelMode_Normal)
+			if (Player.Instance.CurrentMode == Mode.Standart)
 			{
 				disposable = Observable.FromCoroutine(IE_UpdateTimer).Subscribe();
 			}

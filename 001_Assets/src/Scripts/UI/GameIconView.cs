@@ -10,7 +10,7 @@ namespace TimeManagerEngine
 
 		public void SetIcon(ResourceType type)
 		{
-			if (type < 0 || type >= ResourceType.kRes_ResTypeNum)
+			if (type < 0 || type >= ResourceType.Res_MaxIndex)
 			{
 				iconSprite.GetComponent<Renderer>().enabled = false;
 				return;

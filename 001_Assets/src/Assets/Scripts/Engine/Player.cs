@@ -17,6 +17,10 @@ namespace TimeManagerEngine
 		public Mode currentMode = Mode.Standart;
 		public int maxAvailableLevel = 1;
 		public int currentLevel = 1;
+		public bool tutorialEnabled = true;
+		public bool isGameBought;
+		public int[] levelStars = new int[Player.LEVELS_COUNT];
+		public int[] levelUnlock = new int[Player.LEVELS_COUNT];
 		public int[] comicsShowed = new int[11];
 		public int[] achievements = new int[Enum.GetValues(typeof(AchievementType)).Length];
 	}
@@ -27,16 +31,22 @@ namespace TimeManagerEngine
 		const string KEY_IDS = "Player.Ids";
 		const string KEY_SELECTED = "Player.SelectedId";
 		const string KEY_PROFILE = "Player.Profile.";
+		public const int LEVELS_COUNT = 59;
 
 		public event Action<string> event_selectedIdChanged;
 		public event Action event_sound_volume_changed;
 		public event Action event_music_volume_changed;
+		public event Action event_tutorial_enabled_changed;
+		public event Action GameModeChanged;
+		public event Action<ResourcesAmount> event_resourcesAmountChanged;
 
 		public string NextScene;
+		public int currStarsAmount;
 
 		private List<string> ids = new List<string>();
 		private string selectedId = string.Empty;
 		private PlayerData data = new PlayerData();
+		private ResourcesAmount resourcesHave = new ResourcesAmount();
 
 		public List<string> Ids
 		{
@@ -117,13 +127,53 @@ namespace TimeManagerEngine
 		public Mode CurrentMode
 		{
 			get { return data.currentMode; }
-			set { data.currentMode = value; }
+			set
+			{
+				if (data.currentMode == value)
+					return;
+				data.currentMode = value;
+				if (GameModeChanged != null)
+					GameModeChanged();
+			}
+		}
+
+		public bool TutorialEnabled
+		{
+			get { return data.tutorialEnabled; }
+			set
+			{
+				data.tutorialEnabled = value;
+				if (event_tutorial_enabled_changed != null)
+					event_tutorial_enabled_changed();
+			}
+		}
+
+		public bool isGameBought
+		{
+			get { return data.isGameBought; }
+			set { data.isGameBought = value; }
+		}
+
+		public int[] levelStars
+		{
+			get { return data.levelStars; }
+		}
+
+		public int[] levelUnlock
+		{
+			get { return data.levelUnlock; }
+		}
+
+		// ресурсы и рабочие на текущем уровне
+		public ResourcesAmount ResourcesHave
+		{
+			get { return resourcesHave; }
 		}
 
 		public int MaxAvailableLevel
 		{
 			get { return data.maxAvailableLevel; }
-			set { data.maxAvailableLevel = value; }
+			set { data.maxAvailableLevel = Math.Max(data.maxAvailableLevel, value); }
 		}
 
 		public int CurrentLevel
@@ -157,6 +207,7 @@ namespace TimeManagerEngine
 				selectedId = ids.Count > 0 ? ids[0] : string.Empty;
 			data = LoadData(selectedId);
 			Screen.fullScreen = data.fullscreen;
+			PlayerProfile.Load();
 		}
 
 		PlayerData LoadData(string id)
@@ -171,7 +222,51 @@ namespace TimeManagerEngine
 			PlayerPrefs.SetString(KEY_SELECTED, selectedId);
 			if (!string.IsNullOrEmpty(selectedId))
 				PlayerPrefs.SetString(KEY_PROFILE + selectedId, JsonConvert.SerializeObject(data));
-			PlayerPrefs.Save();
+			PlayerProfile.I.Save();
+		}
+
+		public void SaveLevelData()
+		{
+			Save();
+		}
+
+		public void AddResources(ResourcesAmount resources)
+		{
+			resourcesHave.AddResources(resources);
+			if (event_resourcesAmountChanged != null)
+				event_resourcesAmountChanged(resourcesHave);
+		}
+
+		public void AddResources(ResourcesAmount resources, BaseMapObject source)
+		{
+			AddResources(resources);
+			if (source != null)
+				ShowResourcesEffect(resources, source.transform.position, EffectType.kEffect_FlyUpResources);
+		}
+
+		public void AddResources(ResourcesAmount resources, Vector3 position)
+		{
+			AddResources(resources);
+			ShowResourcesEffect(resources, position, EffectType.kEffect_FlyUpResources);
+		}
+
+		public void DecreaseResources(ResourcesAmount resources, BaseMapObject target)
+		{
+			resourcesHave.DecreaseResources(resources, true);
+			if (event_resourcesAmountChanged != null)
+				event_resourcesAmountChanged(resourcesHave);
+			if (target != null)
+				ShowResourcesEffect(resources, target.transform.position, EffectType.kEffect_FallDownResource);
+		}
+
+		// всплывающие значки ресурсов над объектом
+		void ShowResourcesEffect(ResourcesAmount resources, Vector3 position, EffectType type)
+		{
+			if (!EffectManager.Inited || !resources.haveResources)
+				return;
+			var group = EffectManager.I.CreateEffect(EffectType.kEffect_ResourceGroup, false) as EffectResourcesGroup;
+			if (group != null)
+				group.Play(resources, position, type);
 		}
 
 		public void AddPlayer(string name)

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using JalroTro.Utilities;
 
 namespace TimeManagerEngine
 {
@@ -167,7 +166,7 @@ namespace TimeManagerEngine
             uiItem.gameObject.SetActive(false);
 
             curPath = GetPathToPoint(info.path.points[0].point);
-            StartRunToObject(() => { DeInit(isDestroyed: true, delay: 0.1f); }, curPath, null);
+            StartRunToObject(() => { DeInit(destroy: true, destroyDelay: 0.1f); }, curPath, null);
         }
 
         protected float prevAnimTime;
@@ -234,7 +233,7 @@ namespace TimeManagerEngine
 
             Player.I.AddResources(amount, gameObject.transform.position);
 
-            DeInit(isDestroyed: true);
+            DeInit(destroy: true);
         }
         
     }

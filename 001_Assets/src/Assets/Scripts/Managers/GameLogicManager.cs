@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using Assets.Scripts.Objects.MapObjects;
-using DG.Tweening;
 using GnomesGarden.Objects.MapObjects;
-using TelegramCloudBuilds;
 using TimeManagerEngine;
 using UnityEngine;
 
@@ -629,7 +627,7 @@ namespace TimeManagerEngine
             {
                 GardenTree gardenTreeObj = obj as GardenTree;
 
-                if ((int)gardenTreeObj.state == (int)GardenTree.State.NONE)
+                if ((int)gardenTreeObj.state == (int)GardenTree.State.bed)
                 {
                     res = ActionType.Act_Obj_Build;
                 }

@@ -89,7 +89,7 @@ namespace TimeManagerEngine
 		{
 			switch ((TaskType)taskType[index])
 			{
-				case TaskType.None:
+				case TaskType.NONE:
 					break;
 				case TaskType.build_fireman_house01:
 					objectsIndexes.Add(index, ObjectType.Obj_FiremanHouse01);
@@ -283,7 +283,7 @@ namespace TimeManagerEngine
 					objectsIndexes.Add(index, ObjectType.Obj_Tower);
 					break;
 				default:
-					if (taskType[index] != (int)TaskType.None)
+					if (taskType[index] != (int)TaskType.NONE)
 					{
 						Debug.LogError("Case for " + (TaskType)taskType[index] + " undefined");
 					}

@@ -1,4 +1,3 @@
-using SampleClassLibrary;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

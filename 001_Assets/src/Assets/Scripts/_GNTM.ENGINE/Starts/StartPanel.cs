@@ -49,7 +49,7 @@ namespace TimeManagerEngine
 			for (i = 0; i<wqLocalSingletonBehaviour<TaskManager>.Instance.taskType.Length;i++)
 			{
 				tasks[i].transform.parent.gameObject.SetActive(false);
-				if (wqLocalSingletonBehaviour<TaskManager>.Instance.taskType[i]!= TaskType.Null)
+				if (wqLocalSingletonBehaviour<TaskManager>.Instance.taskType[i]!= (int)TaskType.NONE)
 				{
                   tasks[i].text = "^c620F" + LocalizationManager.GetLocalizedString(GameConsts.TaskToString(wqLocalSingletonBehaviour<TaskManager>.Instance.taskType[i])) +
 						"^cD12F (" + wqLocalSingletonBehaviour<TaskManager>.Instance.taskAmount[i] + ")";

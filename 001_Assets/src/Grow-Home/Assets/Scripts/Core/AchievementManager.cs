@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using cakeslice;
-using DG.Tweening;
 using UnityEngine;
 
 namespace TimeManagerEngine
@@ -186,76 +184,76 @@ namespace TimeManagerEngine
             {
                 if (TaskManager.I.taskAmount[i] <= TaskManager.I.taskHaveAmount[i])
                 {
-                    if (TaskManager.I.taskType[i] == TaskHolder.TaskType.Task_sawmill)
+                    if (TaskManager.I.taskType[i] == (int)TaskType.build_sawmill01)
                     {
                         EarnAchievement(AchievementType.Architect);
                     }
-                    if (TaskManager.I.taskType[i] == TaskHolder.TaskType.Task_Lighthouse)
+                    if (TaskManager.I.taskType[i] == (int)TaskType.grade_lighthouse)
                     {
                         EarnAchievement(AchievementType.Lighthouse);
                     }
-                    if (TaskManager.I.taskType[i] == TaskHolder.TaskType.Task_Poolofunity)
+                    if (TaskManager.I.taskType[i] == (int)TaskType.restore_lotus)
                     {
                         EarnAchievement(AchievementType.NatureUnity);
                     }
-                    if (TaskManager.I.taskType[i] == TaskHolder.TaskType.Task_fireworks)
+                    if (TaskManager.I.taskType[i] == (int)TaskType.burn_signal_fire)
                     {
                         EarnAchievement(AchievementType.Wizard);
                     }
-                    if (TaskManager.I.taskType[i] == TaskHolder.TaskType.Task_bigportal && Player.I.CurrentLevel == 7)
+                    if (TaskManager.I.taskType[i] == (int)TaskType.grade_big_portal && Player.I.CurrentLevel == 7)
                     {
                         EarnAchievement(AchievementType.FirstSeed);
                     }
-                    if (TaskManager.I.taskType[i] == TaskHolder.TaskType.Task_bigportal && Player.I.CurrentLevel == 10)
+                    if (TaskManager.I.taskType[i] == (int)TaskType.grade_big_portal && Player.I.CurrentLevel == 10)
                     {
                         EarnAchievement(AchievementType.SecondSeed);
                     }
-                    if (TaskManager.I.taskType[i] == TaskHolder.TaskType.Task_bigportal && Player.I.CurrentLevel == 18)
+                    if (TaskManager.I.taskType[i] == (int)TaskType.grade_big_portal && Player.I.CurrentLevel == 18)
                     {
                         EarnAchievement(AchievementType.ThirdSeed);
                     }
-                    if (TaskManager.I.taskType[i] == TaskHolder.TaskType.Task_bigportal && Player.I.CurrentLevel == 21)
+                    if (TaskManager.I.taskType[i] == (int)TaskType.grade_big_portal && Player.I.CurrentLevel == 21)
                     {
                         EarnAchievement(AchievementType.FourthSeed);
                     }
-                    if (TaskManager.I.taskType[i] == TaskHolder.TaskType.Task_bigportal && Player.I.CurrentLevel == 27)
+                    if (TaskManager.I.taskType[i] == (int)TaskType.grade_big_portal && Player.I.CurrentLevel == 27)
                     {
                         EarnAchievement(AchievementType.FifthSeed);
                     }
-                    if (TaskManager.I.taskType[i] == TaskHolder.TaskType.Task_bigportal && Player.I.CurrentLevel == 39)
+                    if (TaskManager.I.taskType[i] == (int)TaskType.grade_big_portal && Player.I.CurrentLevel == 39)
                     {
                         EarnAchievement(AchievementType.SixthSeed);
                     }
-                    if (TaskManager.I.taskType[i] == TaskHolder.TaskType.Task_bigportal && Player.I.CurrentLevel == 43)
+                    if (TaskManager.I.taskType[i] == (int)TaskType.grade_big_portal && Player.I.CurrentLevel == 43)
                     {
                         EarnAchievement(AchievementType.SeventhSeed);
                     }
-                    if (TaskManager.I.taskType[i] == TaskHolder.TaskType.Task_sheepevolution)
+                    if (TaskManager.I.taskType[i] == (int)TaskType.restore_sheepfold)
                     {
                         EarnAchievement(AchievementType.Sheep);
                     }
-                    if (TaskManager.I.taskType[i] == TaskHolder.TaskType.Task_bigpool)
+                    if (TaskManager.I.taskType[i] == (int)TaskType.grade_big_portal)
                     {
                         EarnAchievement(AchievementType.BigPortal);
                     }
 
-                    if (TaskManager.I.taskType[i] == TaskHolder.TaskType.Task_garden)
+                    if (TaskManager.I.taskType[i] == (int)TaskType.plant_tree)
                     {
                         EarnAchievement(AchievementType.Gardener);
                     }
-                    if (TaskManager.I.taskType[i] == TaskHolder.TaskType.Task_Light_Flowers)
+                    if (TaskManager.I.taskType[i] == (int)TaskType.grade_flower_altar)
                     {
                         EarnAchievement(AchievementType.FlowerAltar);
                     }
-                    if (TaskManager.I.taskType[i] == TaskHolder.TaskType.Task_Poison_Flowers)
+                    if (TaskManager.I.taskType[i] == (int)TaskType.plant_big_tree)
                     {
                         EarnAchievement(AchievementType.GardensofBabylon);
                     }
-                    if (TaskManager.I.taskType[i] == TaskHolder.TaskType.Task_Harvest_Mushrooms)
+                    if (TaskManager.I.taskType[i] == (int)TaskType.grade_mushroom_house)
                     {
                         EarnAchievement(AchievementType.Mushroom);
                     }
-                    if (TaskManager.I.taskType[i] == TaskHolder.TaskType.Task_Light_Temple01)
+                    if (TaskManager.I.taskType[i] == (int)TaskType.grade_lighthouse)
                     {
                         EarnAchievement(AchievementType.Lighthouse);
                     }

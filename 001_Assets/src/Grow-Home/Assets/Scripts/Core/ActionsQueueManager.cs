@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
 using System;
-using DG.Tweening;
-using MovementEffects;
 using UnityEngine.SceneManagement;
 
 namespace TimeManagerEngine

@@ -2,7 +2,6 @@
 
 namespace TimeManagerEngine {
     using Assets.Scripts.Objects.MapObjects;
-    using CodeStage.AntiCheat.ObscuredTypes;
     using System;
     using System.Collections.Generic;
     using System.Linq;

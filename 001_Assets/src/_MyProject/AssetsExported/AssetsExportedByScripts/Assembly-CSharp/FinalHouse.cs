@@ -1,6 +1,7 @@
 #pragma warning disable 108,114
 
 namespace GnomesGarden.Objects.MapObjects {
+    using System.Linq;
     using TimeManagerEngine;
     using UnityEngine;
 

@@ -1,7 +1,6 @@
 #pragma warning disable 108,114
 
 namespace TimeManagerEngine {
-    using CodeStage.AntiCheat.ObscuredTypes;
     using GnomesGarden;
     using System;
     using System.Runtime.CompilerServices;

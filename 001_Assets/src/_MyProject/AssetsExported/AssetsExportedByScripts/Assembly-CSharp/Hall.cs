@@ -1,8 +1,6 @@
 #pragma warning disable 108,114
 
 namespace TimeManagerEngine {
-    using CodeStage.AntiCheat.ObscuredTypes;
-    using DG.Tweening;
     using System;
     using System.Collections.Generic;
     using UnityEngine;

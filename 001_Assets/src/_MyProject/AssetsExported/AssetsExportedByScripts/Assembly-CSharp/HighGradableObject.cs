@@ -1,7 +1,6 @@
 #pragma warning disable 108,114
 
 namespace GnomesGarden.Objects.MapObjects {
-    using CodeStage.AntiCheat.ObscuredTypes;
     using System;
     using System.Linq;
     using TimeManagerEngine;

@@ -1,7 +1,7 @@
 #pragma warning disable 108,114
 
 namespace TimeManagerEngine {
-    using CodeStage.AntiCheat.ObscuredTypes;
+    using UnityEngine;
     using System;
 
     public class HolidayTable : BaseBuilding

@@ -1,10 +1,10 @@
 #pragma warning disable 108,114
 
 namespace TimeManagerEngine {
-    using CodeStage.AntiCheat.ObscuredTypes;
     using GnomesGarden;
     using System;
     using System.Collections.Generic;
+    using System.Linq;
     using UnityEngine;
 
     public class House : BaseBuilding

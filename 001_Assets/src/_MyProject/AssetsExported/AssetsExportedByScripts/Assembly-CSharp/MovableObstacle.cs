@@ -1,5 +1,4 @@
 namespace Assets.Scripts.Objects.MapObjects {
-    using DG.Tweening;
     using System;
     using System.Collections;
     using System.Collections.Generic;

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using PlaceObjectEngine;
+using System.Linq;
 using TimeManagerEngine;
 using UnityEngine;
 

@@ -1,5 +1,6 @@
 using UniRx;
 using UnityEngine;
+using TimeManagerEngine;
 
 namespace GnomesGarden.Utils
 {

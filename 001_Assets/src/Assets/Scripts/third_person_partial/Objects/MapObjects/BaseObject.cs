@@ -1,6 +1,7 @@
 using UnityEngine;
 using TimeManagerEngine;
 using System.Collections.Generic;
+using System.Linq;
 using Assets.Scripts.Objects.MapObjects;
 
 [System.Serializable]
@@ -120,7 +121,7 @@ namespace TimeManagerEngine
         {
             objectType = objType;
             ReInitAtlasForCurrentWorld();
-            if (objType == ObjectType.Obj_Path)
+            if (objType == ObjectType.Obj_None)
             {
                 // path object is a positional object
                 GetComponent<Renderer>().enabled = false;
@@ -284,7 +285,7 @@ namespace TimeManagerEngine
             }
             else if (GameConsts.IsFarm(objType))
             {
-                var diff = (int)(objType) - (int)(ObjectType.Building_FarmMushroom01);
+                var diff = (int)(objType) - (int)(ObjectType.Obj_Farm01);
                 var type = (FarmType)diff;
                 return "farm_" + type;
             }
@@ -408,7 +409,7 @@ namespace TimeManagerEngine
                     }
                     return true;
                 }
-                return ObjectType.IsObstacle();
+                return GameConsts.IsObstacle(ObjectType);
             }
         }
         public bool IsProductionBuilding
@@ -422,7 +423,7 @@ namespace TimeManagerEngine
         {
             get
             {
-                return ObjectType.IsResource();
+                return GameConsts.IsResource(ObjectType);
             }
         }
         public bool IsDeadTree

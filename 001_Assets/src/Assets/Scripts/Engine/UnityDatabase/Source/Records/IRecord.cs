@@ -1,0 +1,7 @@
+namespace ValviLix.UnityDatabase.Records
+{
+    public interface IRecord
+    {
+        int Id { get; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace TimeManagerEngine
+{
+	public enum TrollType
+	{
+		left,
+		right
+	}
+}
