@@ -14,6 +14,8 @@ namespace Host
         public static void Register()
         {
             Runtime.RegisterScene("MainMenu", MainMenu);
+            RegisterMapScenes();
+            RegisterGameScene();
         }
 
         /// The global objects the first scene makes once and keeps across scenes.
