@@ -98,11 +98,15 @@ namespace Host
             }
         }
 
-        /// The active object whose name or path is `name`.
+        /// The active object whose name, path (or path ending) or sprite name is `name`; `name#N` takes the N-th of them.
         public static GameObject FindActive(string name)
         {
+            int hash = name.LastIndexOf('#');
+            int index = hash > 0 && int.TryParse(name.Substring(hash + 1), out int n) ? n - 1 : 0;
+            if (hash > 0 && index >= 0) name = name.Substring(0, hash);
             return Runtime.Objects.Where(o => o.activeInHierarchy)
-                .FirstOrDefault(o => o.name == name || (o.transform.GetPath() + "/").EndsWith("/" + name + "/"));
+                .Where(o => o.name == name || ("/" + o.transform.GetPath() + "/").EndsWith("/" + name + "/") || o.GetComponent<tk2dBaseSprite>()?.SpriteName == name)
+                .Skip(index).FirstOrDefault();
         }
 
         public static T Find<T>(string name) where T : Component
@@ -111,7 +115,7 @@ namespace Host
             return go == null ? null : go.GetComponent<T>();
         }
 
-        /// The text screen: scene, windows shown, and each active text, sprite, input and button state by path.
+        /// The text screen: scene, windows shown, and each active text, sprite, input, progress, animation and button state by path.
         public string Screen()
         {
             var sb = new StringBuilder();
@@ -134,10 +138,16 @@ namespace Host
             if (input != null) states.Add("input \"" + input.Text + "\"");
             var bar = go.GetComponent<tk2dUIScrollbar>();
             if (bar != null) states.Add("value " + Math.Round(bar.Value * 100));
+            var progress = go.GetComponent<tk2dUIProgressBar>();
+            if (progress != null) states.Add("progress " + Math.Round(progress.Value * 100));
+            var anim = go.GetComponent<Animation>();
+            if (anim != null && anim.isPlaying) states.Add("animates " + anim.current);
             var toggle = go.GetComponent<tk2dUIToggleButton>();
             if (toggle != null) states.Add(toggle.IsOn ? "on" : "off");
             var spriteButton = go.GetComponent<tk2dSpriteButton>();
             if (spriteButton != null) states.Add(spriteButton.ButtonState.ToString());
+            var animator = go.GetComponent<Animator>();
+            if (animator != null && animator.current != null) states.Add("anim " + animator.current + " at " + Math.Round(go.transform.position.x) + "," + Math.Round(go.transform.position.y));
             var renderer = go.GetComponent<Renderer>();
             if (renderer != null && renderer.material.mainTexture != null) states.Add("texture " + renderer.material.mainTexture.width + "x" + renderer.material.mainTexture.height);
             foreach (var source in go.GetComponents<AudioSource>())

@@ -70,8 +70,9 @@ namespace Host
 
         public static object Get(object target, string field) { return Field(target.GetType(), field).GetValue(target); }
 
-        /// The generic step: each unset serialized reference of a project component gets a fresh child object
-        /// (named after the field) with a component of the field's type; unset lists become empty.
+        /// The generic step: each unset serialized reference of a project component to a GameObject or an engine or
+        /// plug-in component gets a fresh child object (named after the field) with a component of the field's type;
+        /// unset lists become empty. References to the project's own components are set by the builders.
         public static void FillUnset(IEnumerable<GameObject> roots, Assembly project)
         {
             var queue = new Queue<KeyValuePair<Component, int>>();
@@ -93,7 +94,7 @@ namespace Host
                         if (value != null || entry.Value > 1 || ft.IsAbstract) continue;
                         if (ft == typeof(GameObject))
                             f.SetValue(comp, Obj(f.Name, comp.transform));
-                        else if (typeof(Component).IsAssignableFrom(ft) && ft != typeof(Transform) && ft.GetConstructor(Type.EmptyTypes) != null)
+                        else if (typeof(Component).IsAssignableFrom(ft) && ft != typeof(Transform) && ft.Assembly != project && ft.GetConstructor(Type.EmptyTypes) != null)
                         {
                             Component fresh = Obj(f.Name, comp.transform).AddComponent(ft);
                             f.SetValue(comp, fresh);

@@ -21,6 +21,7 @@ namespace Host
         /// The global objects the first scene makes once and keeps across scenes.
         public static void CreateGlobals()
         {
+            Assets.Create();
             Runtime.BeginLoad();
             Make<Player>("Player");
             Make<ProjectSettings>("ProjectSettings").copyright = "© Gnomes Garden";
@@ -37,7 +38,7 @@ namespace Host
             }
             Set(audio, "soundAudioClipEntities", sounds);
             Set(audio, "musicAudioClipEntities", music);
-            Set(audio, "gameMusicIds", new List<AudioClipId>());
+            Set(audio, "gameMusicIds", new List<AudioClipId> { AudioClipId.music_game_01, AudioClipId.music_game_02 });
             Make<AppTimer>("AppTimer");
             Runtime.EndLoad();
         }
@@ -47,6 +48,9 @@ namespace Host
         {
             var wnd = Make<T>(name, parent, false);
             wnd.gameObject.AddComponent<tk2dOpacityAdapter>();
+            var clip = Make<wqCustomClip>("Clip", wnd.transform);
+            foreach (string field in new[] { "animShowClip", "animHideClip", "animShowReverseClip", "animHideReverseClip", "altAnimShowClip", "altAnimHideClip", "altAnimShowReverseClip", "altAnimHideReverseClip" })
+                Set(wnd, field, clip);
             return wnd;
         }
 
@@ -134,48 +138,11 @@ namespace Host
             Set(players, "buttonDelete", Button("Delete", players.transform, players, "OnButtonDelete_Clicked").gameObject.AddComponent<tk2dSpriteButton>());
             Button("Ok", players.transform, players, "OnButtonOk_Clicked");
 
-            var newPlayer = Window<NewPlayerPanel>("NewPlayerPanel", ui);
-            Set(newPlayer, "nameInput", Make<tk2dUITextInput>("NameInput", newPlayer.transform));
-            Set(newPlayer, "cancelButton", Button("Cancel", newPlayer.transform, newPlayer, "OnButtonCancel_Clicked").gameObject.AddComponent<tk2dSpriteButton>());
-            Button("Ok", newPlayer.transform, newPlayer, "OnButtonOk_Clicked");
-
-            var achievements = Window<AchievementsPanel>("AchievementsPanel", ui);
-            var atlas = Make<tk2dSpriteCollectionData>("TrophiesAtlas", achievements.transform);
-            foreach (AchievementType type in Enum.GetValues(typeof(AchievementType)))
-            {
-                var element = Make<AchievementElement>(type.ToString(), achievements.transform);
-                element.type = type;
-                element.trophieAtlas = atlas;
-                element.trophieSprite = element.gameObject.AddComponent<tk2dSprite>();
-                var item = element.gameObject.AddComponent<tk2dUIItem>();
-                item.sendMessageTarget = element.gameObject;
-                item.SendMessageOnDownMethodName = "OnButtonAchievement_Down";
-                item.SendMessageOnReleaseMethodName = "OnButtonAchievement_Up";
-            }
-            Button("Ok", achievements.transform, achievements, "OnButtonOk_Clicked");
-            var description = Make<AchievementDescription>("AchievementDescription", achievements.transform);
-            description.panel = Obj("Panel", description.transform, false);
-            description.titleLabel = Text("Title", description.panel.transform);
-            description.bodyLabel = Text("Body", description.panel.transform);
-
-            var settings = SettingsPanel(ui);
-            var credits = Window<CreditsPanel>("CreditsPanel", ui);
-            Button("Ok", credits.transform, credits, "OnButtonOk_Clicked");
-            var confirm = ConfirmPanel(ui);
-            var message = Window<MessagePanel>("MessagePanel", ui);
-            Set(message, "textTitle", Text("Title", message.transform));
-            Set(message, "textBody", Text("Body", message.transform));
-            Button("Ok", message.transform, message, "OnButtonClick_Ok");
-
-            var manager = WindowManager(ui, players, newPlayer, achievements, settings, credits, confirm, message);
+            var manager = WindowManager(ui, players, NewPlayerPanel(ui), AchievementsPanel(ui), SettingsPanel(ui), CreditsPanel(ui), ConfirmPanel(ui), MessagePanel(ui));
 
             var menu = Make<MainMenuManager>("MainMenu");
             menu.windowManager = manager;
-            Transform panel = Obj("BottomPanel", menu.transform).transform;
-            var bottomAnim = panel.gameObject.AddComponent<Animation>();
-            bottomAnim.AddClip(AnimationClip.Create("bottom_panel_show", 0.5f));
-            bottomAnim.AddClip(AnimationClip.Create("bottom_panel_hide", 0.5f));
-            Set(menu, "bottomPanelAnim", bottomAnim);
+            Transform panel = BottomPanel(menu);
             Set(menu, "shadowScene", Make<tk2dSprite>("Shadow", menu.transform, false));
             Set(menu, "exitButton", Button("Exit", panel, menu, "OnButtonQuit_Click").gameObject);
             Set(menu, "trophyButton", Button("Trophies", panel, menu, "OpenAchievementsPanel").gameObject);
@@ -211,9 +178,81 @@ namespace Host
             }
             Extras(menu, panel);
 
+            FinishScene();
+        }
+
+        /// The last step of each scene: a click sound on every button, then fresh objects for unset references.
+        static void FinishScene()
+        {
             foreach (tk2dUIItem button in Runtime.Objects.SelectMany(o => o.GetComponents<tk2dUIItem>()).ToList())
                 button.gameObject.AddComponent<ButtonSound>();
             FillUnset(Runtime.Roots.ToList(), typeof(Player).Assembly);
+        }
+
+        /// The scene manager's bottom panel (its bottomPanelAnim field) with the show and hide clips.
+        static Transform BottomPanel(Component manager)
+        {
+            Transform panel = Obj("BottomPanel", manager.transform).transform;
+            var anim = panel.gameObject.AddComponent<Animation>();
+            anim.AddClip(AnimationClip.Create("bottom_panel_show", 0.5f));
+            anim.AddClip(AnimationClip.Create("bottom_panel_hide", 0.5f));
+            Set(manager, "bottomPanelAnim", anim);
+            return panel;
+        }
+
+        static NewPlayerPanel NewPlayerPanel(Transform parent)
+        {
+            var newPlayer = Window<NewPlayerPanel>("NewPlayerPanel", parent);
+            Set(newPlayer, "nameInput", Make<tk2dUITextInput>("NameInput", newPlayer.transform));
+            Set(newPlayer, "cancelButton", Button("Cancel", newPlayer.transform, newPlayer, "OnButtonCancel_Clicked").gameObject.AddComponent<tk2dSpriteButton>());
+            Button("Ok", newPlayer.transform, newPlayer, "OnButtonOk_Clicked");
+            return newPlayer;
+        }
+
+        static AchievementsPanel AchievementsPanel(Transform parent)
+        {
+            var achievements = Window<AchievementsPanel>("AchievementsPanel", parent);
+            var atlas = Make<tk2dSpriteCollectionData>("TrophiesAtlas", achievements.transform);
+            foreach (AchievementType type in Enum.GetValues(typeof(AchievementType)))
+            {
+                var element = Make<AchievementElement>(type.ToString(), achievements.transform);
+                element.type = type;
+                element.trophieAtlas = atlas;
+                element.trophieSprite = element.gameObject.AddComponent<tk2dSprite>();
+                var item = element.gameObject.AddComponent<tk2dUIItem>();
+                item.sendMessageTarget = element.gameObject;
+                item.SendMessageOnDownMethodName = "OnButtonAchievement_Down";
+                item.SendMessageOnReleaseMethodName = "OnButtonAchievement_Up";
+            }
+            Button("Ok", achievements.transform, achievements, "OnButtonOk_Clicked");
+            AchievementDescription(achievements.transform);
+            return achievements;
+        }
+
+        /// The trophy's title and text shown while it is held.
+        static AchievementDescription AchievementDescription(Transform parent)
+        {
+            var description = Make<AchievementDescription>("AchievementDescription", parent);
+            description.panel = Obj("Panel", description.transform, false);
+            description.titleLabel = Text("Title", description.panel.transform);
+            description.bodyLabel = Text("Body", description.panel.transform);
+            return description;
+        }
+
+        static CreditsPanel CreditsPanel(Transform parent)
+        {
+            var credits = Window<CreditsPanel>("CreditsPanel", parent);
+            Button("Ok", credits.transform, credits, "OnButtonOk_Clicked");
+            return credits;
+        }
+
+        static MessagePanel MessagePanel(Transform parent)
+        {
+            var message = Window<MessagePanel>("MessagePanel", parent);
+            Set(message, "textTitle", Text("Title", message.transform));
+            Set(message, "textBody", Text("Body", message.transform));
+            Button("Ok", message.transform, message, "OnButtonClick_Ok");
+            return message;
         }
 
         /// The extras: the music player and the concept-art viewer, hidden until their handlers are called.

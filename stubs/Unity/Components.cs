@@ -226,12 +226,16 @@ namespace UnityEngine
         }
     }
 
+    /// Plays for its duration, or until stopped when it loops.
     public class ParticleSystem : Component
     {
         bool playing;
+        float startedAt;
+        public float duration = 1f;
+        public bool loop;
         public float startRotation;
-        public bool isPlaying { get { return playing; } }
-        public void Play() { playing = true; }
+        public bool isPlaying { get { return playing && (loop || Time.time - startedAt < duration); } }
+        public void Play() { playing = true; startedAt = Time.time; }
         public void Stop() { playing = false; }
         public void Clear() { }
     }

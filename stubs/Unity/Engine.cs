@@ -146,9 +146,11 @@ namespace UnityEngine
         }
     }
 
+    /// The assets under a Resources folder: the host registers them by path.
     public static class Resources
     {
-        public static Object Load(string path) { return null; }
+        public static readonly Dictionary<string, Object> Assets = new Dictionary<string, Object>();
+        public static Object Load(string path) { return Assets.TryGetValue(path, out Object asset) ? asset : null; }
     }
 
     public static class Physics

@@ -70,26 +70,14 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original, null); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            T clone = (T)Instantiate((Object)original, null);
-            GameObject go = clone is Component c ? c.gameObject : clone as GameObject;
-            if (go != null) go.transform.position = position;
-            return clone;
-        }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            T clone = (T)Instantiate((Object)original, parent);
-            GameObject go = clone is Component c ? c.gameObject : clone as GameObject;
-            if (go != null) go.transform.position = position;
-            return clone;
-        }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Instantiate<Object>(original, position, rotation); }
-        public static Object Instantiate(Object original) { return Instantiate(original, (Transform)null); }
+        public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original, null, null); }
+        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent, null); }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, null, position); }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent, position); }
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Instantiate(original, null, position); }
+        public static Object Instantiate(Object original) { return Instantiate(original, null, null); }
 
-        static Object Instantiate(Object original, Transform parent)
+        static Object Instantiate(Object original, Transform parent, Vector3? position)
         {
             GameObject srcGo = original is Component c ? c.gameObject : original as GameObject;
             if (srcGo == null)
@@ -102,8 +90,8 @@ namespace UnityEngine
             clone.name = srcGo.name + "(Clone)";
             foreach (var pair in map.ToList())
                 if (pair.Value is Component comp && !(comp is Transform)) RemapFields(comp, map);
-            clone.transform.SetParent(parent, true);
-            if (parent == null) clone.transform.localPosition = srcGo.transform.position;
+            clone.transform.SetParent(parent, false);
+            if (position.HasValue) clone.transform.position = position.Value;
             Runtime.Awaken(clone);
             return map[original];
         }

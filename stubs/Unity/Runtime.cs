@@ -32,11 +32,11 @@ namespace UnityEngine
             if (!sceneOrder.Contains(name)) sceneOrder.Add(name);
         }
 
-        /// Destroys every object and forgets scenes, time and quit state (a fresh player).
+        /// Destroys every object but the assets (HideFlags.DontSave) and forgets scenes, time and quit state (a fresh player).
         public static void Reset()
         {
-            foreach (GameObject go in AllObjects.ToArray()) DestroyNow(go, false);
-            AllObjects.Clear();
+            foreach (GameObject go in AllObjects.ToArray()) if (go.transform.root.gameObject.hideFlags != HideFlags.DontSave) DestroyNow(go, false);
+            AllObjects.RemoveAll(o => o.destroyed);
             destroyQueue.Clear();
             pendingScene = null;
             pendingOperation = null;
@@ -129,8 +129,15 @@ namespace UnityEngine
             b.started = true;
             MethodInfo m = FindMethod(b.GetType(), "Start", 0);
             if (m == null) return;
-            object r = m.Invoke(b, null);
-            if (r is IEnumerator e && b is MonoBehaviour mb) mb.StartCoroutine(e);
+            try
+            {
+                object r = m.Invoke(b, null);
+                if (r is IEnumerator e && b is MonoBehaviour mb) mb.StartCoroutine(e);
+            }
+            catch (TargetInvocationException ex)
+            {
+                Debug.LogException(ex.InnerException);
+            }
         }
 
         static void RunCoroutines(bool endOfFrame)

@@ -42,6 +42,7 @@ public class tk2dSpriteCollectionSize
     public static tk2dSpriteCollectionSize Default() { return new tk2dSpriteCollectionSize(); }
 }
 
+[RequireComponent(typeof(MeshRenderer)), RequireComponent(typeof(MeshFilter))]
 public class tk2dBaseSprite : MonoBehaviour
 {
     public tk2dSpriteCollectionData collection;
@@ -116,6 +117,7 @@ public class tk2dSprite : tk2dBaseSprite { }
 public class tk2dSlicedSprite : tk2dBaseSprite { }
 public class tk2dClippedSprite : tk2dBaseSprite { }
 
+[RequireComponent(typeof(MeshRenderer))]
 public class tk2dTextMesh : MonoBehaviour
 {
     public string text = "";

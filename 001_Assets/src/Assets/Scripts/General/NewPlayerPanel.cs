@@ -46,7 +46,7 @@ namespace TimeManagerEngine
 					
 					GUIPanelsParams.OnMessageOk = OnMessageOk_Clicked;
 					
-					MainMenuManager.Instance.windowManager.ChangeWndTo("MessagePanel");
+					wqSingleWindowManager.Instance.wndManager.ChangeWndTo("MessagePanel");
 
 					return;
 				}
@@ -62,30 +62,30 @@ namespace TimeManagerEngine
 				
 				GUIPanelsParams.OnMessageOk = OnMessageOk_Clicked;
 				
-				MainMenuManager.Instance.windowManager.ChangeWndTo("MessagePanel");
+				wqSingleWindowManager.Instance.wndManager.ChangeWndTo("MessagePanel");
 				
 				return;
 			}
 
 			if (isFirstLaunch)
 			{
-				MainMenuManager.Instance.windowManager.HideWnd(this);
+				wqSingleWindowManager.Instance.wndManager.HideWnd(this);
 				isFirstLaunch = false;
 			}
 			else
 			{
-				MainMenuManager.Instance.windowManager.ChangeWndTo("PlayersPanel");
+				wqSingleWindowManager.Instance.wndManager.ChangeWndTo("PlayersPanel");
 			}
 		}
 
 		public void OnButtonCancel_Clicked()
 		{
-			MainMenuManager.Instance.windowManager.ChangeWndTo("PlayersPanel");
+			wqSingleWindowManager.Instance.wndManager.ChangeWndTo("PlayersPanel");
 		}
 
 		public void OnMessageOk_Clicked()
 		{
-			MainMenuManager.Instance.windowManager.ChangeWndTo("NewPlayerPanel");
+			wqSingleWindowManager.Instance.wndManager.ChangeWndTo("NewPlayerPanel");
 		}
 	}
 }

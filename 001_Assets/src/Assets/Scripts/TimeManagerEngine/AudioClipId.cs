@@ -4,6 +4,8 @@ namespace TimeManagerEngine
 	{
 		music_comics,
 		music_main_menu,
+		music_game_01,
+		music_game_02,
 		sound_achievement_earn,
 		sound_altar,
 		sound_bonus_freeze,

@@ -117,7 +117,7 @@ namespace TimeManagerEngine
             }
             else if (Player.I.CurrentLevel == 50)
             {
-                Player.Instance.NextScene = "MetaMap";
+                Player.Instance.NextScene = Application.loadedLevelName == "Comics10" ? "MetaMapExtra" : "MetaMap";
             }
             else
                 Player.Instance.NextScene = "Game_temp";
