@@ -168,6 +168,8 @@ namespace Host
             var area = MapObject<BuildingArea>("BuildingArea");
             area.icon = Make<tk2dSprite>("Icon", area.transform);
             objects.prefab_buildingArea = area.gameObject;
+            BuildingPrefabs(objects);
+            SpecialPrefabs(objects);
         }
 
         static void GameUI(Transform ui)
