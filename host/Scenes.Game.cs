@@ -21,8 +21,9 @@ namespace Host
         static void GameTemp()
         {
             prefabs = Obj("Prefabs", null, false).transform;
+            GameUI(Obj("UI").transform);
             Transform managers = Obj("Managers").transform;
-            foreach (Type type in new[] { typeof(LevelDataManager), typeof(GameLogicManager), typeof(ObjectsDataManager), typeof(TaskManager),
+            foreach (Type type in new[] { typeof(ObjectsDataManager), typeof(LevelDataManager), typeof(GameLogicManager), typeof(TaskManager),
                 typeof(PathGraph), typeof(PathesUtility), typeof(ScheduleHelper), typeof(EnemyManager), typeof(BoostsManager),
                 typeof(InfoPanelManager), typeof(TutorialsManager), typeof(ObjectsHighlighter) })
                 Obj(type.Name, managers).AddComponent(type);
@@ -46,18 +47,15 @@ namespace Host
             toast.anim = Panel("Toast", toast.transform, "game_achievement_show", "game_achievement_hide", "game_achievement_show_banner", "game_achievement_hide_banner");
             Make<AchievementManager>("AchievementManager", managers).panel = toast;
             Objects(Make<ObjectsManager>("ObjectsManager"));
-            var background = Make<BoxCollider>("Ground");
+            var background = Button("Ground", null, ObjectsManager.I, "OnBGColliderClicked").gameObject.AddComponent<BoxCollider>();
             background.size = new Vector3(100000f, 100000f, 1f);
             background.transform.position = new Vector3(0, 0, 1000f);
-            Button("Ground", null, Runtime.Objects.First(o => o.GetComponent<ObjectsManager>() != null).GetComponent<ObjectsManager>(), "OnBGColliderClicked");
 
             var camera = Make<Camera>("MainCamera");
             var handler = camera.gameObject.AddComponent<GnomesGarden.Utils.CameraHandler>();
             Set(handler, "mainCamera", camera);
             Set(handler, "tk2DCamera", camera.gameObject.AddComponent<tk2dCamera>());
-            Set(handler, "zoomBounds", new[] { 0.5f, 1.5f });
 
-            GameUI(Obj("UI").transform);
             FillUnset(Runtime.Roots.ToList(), typeof(Player).Assembly);
         }
 
@@ -225,6 +223,7 @@ namespace Host
             Set(gui, "changeTutorialEnabledButton", tutorialButton.gameObject);
             Set(gui, "changeTutorialEnabledLabel", Text("Label", tutorialButton.transform));
             Button("Pause", ui.Find("BottomPanel"), gui, "OpenPausePanel");
+            Boosts(ui.Find("BottomPanel"));
 
             Transform resources = ui.Find("ResourcesPanel");
             var have = resources.gameObject.AddComponent<ResourcesHavePanel>();
@@ -262,6 +261,24 @@ namespace Host
                 return panel;
             }).ToArray();
             foreach (Transform child in panels.panelsContainer.transform.Cast<Transform>().ToList()) child.gameObject.SetActive(false);
+        }
+
+        /// The boost buttons: each item sends its own OnClick and shows its cooldown fill and work bar.
+        static void Boosts(Transform parent)
+        {
+            var panel = Make<BoostsPanel>("BoostsPanel", parent);
+            var items = new List<UIBoostItem>();
+            foreach (BoostsManager.BoostType type in new[] { BoostsManager.BoostType.FreezeTime, BoostsManager.BoostType.MovementSpeed, BoostsManager.BoostType.WorkSpeed })
+            {
+                var atlas = Make<tk2dSpriteCollectionData>("Atlas", panel.transform);
+                var item = Button(type.ToString(), panel.transform, panel, "OnClick").gameObject.AddComponent<UIBoostItem>();
+                item.GetComponent<tk2dUIItem>().sendMessageTarget = item.gameObject;
+                item.boostType = type;
+                item.sprite_foreground = Make<tk2dFilledSprite>("Fill", item.transform);
+                item.sprite_foreground.SetSprite(atlas, "boost_" + type.ToString().ToLowerInvariant());
+                items.Add(item);
+            }
+            Set(panel, "boostItems", items);
         }
 
         static GameObject Star(string name, Transform parent, bool active)

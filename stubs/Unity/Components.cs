@@ -88,7 +88,16 @@ namespace UnityEngine
             return Math.Abs(d.x) <= size.x / 2f && Math.Abs(d.y) <= size.y / 2f;
         }
     }
-    public class Collider2D : Behaviour { }
+    /// A 2D trigger box: overlapping enabled ones on active objects get OnTriggerEnter2D once per contact (Runtime.Step).
+    public class Collider2D : Behaviour
+    {
+        public Vector2 size = new Vector2(100f, 100f);
+        internal bool Overlaps(Collider2D o)
+        {
+            Vector3 d = o.transform.position - transform.position;
+            return Math.Abs(d.x) <= (size.x + o.size.x) / 2f && Math.Abs(d.y) <= (size.y + o.size.y) / 2f;
+        }
+    }
 
     public class Camera : Behaviour
     {
@@ -158,7 +167,7 @@ namespace UnityEngine
         public float speed = 1f;
         protected float clipTime;
 
-        public AnimationClip GetClip(string name) { return clips.TryGetValue(name, out AnimationClip c) ? c : null; }
+        public AnimationClip GetClip(string name) { return name != null && clips.TryGetValue(name, out AnimationClip c) ? c : null; }
         public void AddClip(AnimationClip clip) { clips[clip.name] = clip; }
 
         protected void PlayClip(string name)
@@ -188,7 +197,12 @@ namespace UnityEngine
     public class Animation : ClipPlayer
     {
         public bool isPlaying { get { return playing; } }
-        public bool Play() { PlayClip(current ?? clips.Keys.FirstOrDefault()); return current != null; }
+        public bool Play()
+        {
+            string name = current ?? clips.Keys.FirstOrDefault();
+            if (name != null) PlayClip(name);
+            return name != null;
+        }
         public bool Play(string name) { PlayClip(name); return true; }
         public bool IsPlaying(string name) { return playing && current == name; }
     }
@@ -217,7 +231,8 @@ namespace UnityEngine
         public void Play(string name, int layer, float normalizedTime) { PlayClip(name); }
         public void SetBool(string name, bool value) { bools[name] = value; }
         public bool GetBool(string name) { return bools.TryGetValue(name, out bool v) && v; }
-        public void SetTrigger(string name) { triggers.Add(name); }
+        /// A trigger plays the clip of that name, if the animator has one (its state).
+        public void SetTrigger(string name) { triggers.Add(name); if (clips.ContainsKey(name)) PlayClip(name); }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer)
         {
             AnimationClip clip = GetClip(current);

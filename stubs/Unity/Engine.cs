@@ -99,18 +99,20 @@ namespace UnityEngine
         public int fingerId;
     }
 
-    /// Input as the host gives it: keys pressed this frame and the mouse.
+    /// Input as the host or a test gives it: keys and mouse button pressed this frame, the button held, the wheel.
     public static class Input
     {
         public static readonly HashSet<KeyCode> KeysDown = new HashSet<KeyCode>();
+        public static bool MouseDown, MouseHeld;
+        public static float ScrollWheel;
         public static Vector3 mousePosition;
         public static bool touchSupported { get { return false; } }
         public static int touchCount { get { return 0; } }
         public static Touch GetTouch(int index) { return new Touch(); }
         public static bool GetKeyDown(KeyCode key) { return KeysDown.Contains(key); }
-        public static bool GetMouseButtonDown(int button) { return false; }
-        public static bool GetMouseButton(int button) { return false; }
-        public static float GetAxis(string axis) { return 0f; }
+        public static bool GetMouseButtonDown(int button) { return button == 0 && MouseDown; }
+        public static bool GetMouseButton(int button) { return button == 0 && MouseHeld; }
+        public static float GetAxis(string axis) { return axis == "Mouse ScrollWheel" ? ScrollWheel : 0f; }
     }
 
     public static class Screen

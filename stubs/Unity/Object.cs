@@ -135,21 +135,49 @@ namespace UnityEngine
                     {
                         if (map.TryGetValue(o, out Object m)) f.SetValue(comp, m);
                     }
-                    else if (v is Array arr && typeof(Object).IsAssignableFrom(arr.GetType().GetElementType()))
-                    {
-                        var copy = (Array)arr.Clone();
-                        for (int i = 0; i < copy.Length; i++)
-                            if (copy.GetValue(i) is Object e && map.TryGetValue(e, out Object m)) copy.SetValue(m, i);
-                        f.SetValue(comp, copy);
-                    }
-                    else if (v is IList list && v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(List<>))
-                    {
-                        var copy = (IList)Activator.CreateInstance(v.GetType());
-                        foreach (object e in list) copy.Add(e is Object eo && map.TryGetValue(eo, out Object m) ? m : e);
-                        f.SetValue(comp, copy);
-                    }
+                    else if (v is Array || v is IList && v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(List<>) || IsPlain(v))
+                        f.SetValue(comp, CopyValue(v, map, new Dictionary<object, object>(ReferenceEqualityComparer.Instance)));
                 }
             }
+        }
+
+        /// A plain class of the game (a work point, a sprite info, an amount): Unity's serializer copies it by value.
+        static bool IsPlain(object v)
+        {
+            Type t = v?.GetType();
+            return t != null && t.IsClass && !(v is Object) && !(v is Delegate) && !(v is string) && t.Assembly != typeof(Object).Assembly
+                && t.Assembly != typeof(object).Assembly && !t.Assembly.GetName().Name.StartsWith("System") && !t.Assembly.GetName().Name.StartsWith("Newtonsoft");
+        }
+
+        static readonly MethodInfo memberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
+
+        /// Copies a value for a clone: objects inside the clone are remapped, arrays, lists and plain classes are copied.
+        static object CopyValue(object v, Dictionary<Object, Object> map, Dictionary<object, object> seen)
+        {
+            if (v is Object o) return map.TryGetValue(o, out Object m) ? m : o;
+            if (v == null) return null;
+            if (seen.TryGetValue(v, out object done)) return done;
+            if (v is Array arr)
+            {
+                var copy = (Array)arr.Clone();
+                seen[v] = copy;
+                for (int i = 0; i < copy.Length; i++) copy.SetValue(CopyValue(copy.GetValue(i), map, seen), i);
+                return copy;
+            }
+            if (v is IList list && v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(List<>))
+            {
+                var copy = (IList)Activator.CreateInstance(v.GetType());
+                seen[v] = copy;
+                foreach (object e in list) copy.Add(CopyValue(e, map, seen));
+                return copy;
+            }
+            if (!IsPlain(v)) return v;
+            object plain = memberwiseClone.Invoke(v, null);
+            seen[v] = plain;
+            for (Type t = plain.GetType(); t != null && t != typeof(object); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!f.FieldType.IsValueType) f.SetValue(plain, CopyValue(f.GetValue(plain), map, seen));
+            return plain;
         }
     }
 

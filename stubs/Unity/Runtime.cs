@@ -88,6 +88,8 @@ namespace UnityEngine
             foreach (Behaviour b in LiveBehaviours()) if (!b.started && b.awoken && b.enabled && b.gameObject.activeInHierarchy) StartBehaviour(b);
             foreach (Behaviour b in LiveBehaviours()) if (b.started && b.enabled && b.gameObject.activeInHierarchy && !b.destroyed) Invoke(b, "Update", null, false);
             RunCoroutines(false);
+            Triggers2D();
+            Triggers3D();
             foreach (Behaviour b in LiveBehaviours()) if (b.started && b.enabled && b.gameObject.activeInHierarchy && !b.destroyed) Invoke(b, "LateUpdate", null, false);
             RunCoroutines(true);
             foreach (var entry in destroyQueue.ToArray())
@@ -114,6 +116,44 @@ namespace UnityEngine
         {
             int frames = (int)Math.Round(seconds / FixedStep);
             for (int i = 0; i < frames && !QuitRequested; i++) Step();
+        }
+
+        static readonly HashSet<KeyValuePair<Collider2D, Collider2D>> contacts2D = new HashSet<KeyValuePair<Collider2D, Collider2D>>();
+
+        /// Sends OnTriggerEnter2D(other) to both objects when two enabled 2D colliders of active objects start to overlap.
+        static void Triggers2D()
+        {
+            var live = LiveBehaviours().OfType<Collider2D>().Where(c => c.enabled && c.gameObject.activeInHierarchy).ToList();
+            contacts2D.RemoveWhere(p => !live.Contains(p.Key) || !live.Contains(p.Value) || !p.Key.Overlaps(p.Value));
+            for (int i = 0; i < live.Count; i++)
+                for (int j = i + 1; j < live.Count; j++)
+                    if (live[i].gameObject != live[j].gameObject && live[i].Overlaps(live[j]) && contacts2D.Add(new KeyValuePair<Collider2D, Collider2D>(live[i], live[j])))
+                    {
+                        live[i].gameObject.SendMessage("OnTriggerEnter2D", live[j], SendMessageOptions.DontRequireReceiver);
+                        live[j].gameObject.SendMessage("OnTriggerEnter2D", live[i], SendMessageOptions.DontRequireReceiver);
+                    }
+        }
+
+        static readonly HashSet<KeyValuePair<Collider, Collider>> contacts3D = new HashSet<KeyValuePair<Collider, Collider>>();
+
+        /// Sends OnTriggerEnter(other) / OnTriggerExit(other) to an object with such a receiver when one of its enabled colliders
+        /// starts / stops touching another one of an active object (one's position inside the other's box).
+        static void Triggers3D()
+        {
+            var live = AllObjects.Where(go => !go.destroyed && go.activeInHierarchy).SelectMany(go => go.components.OfType<Collider>()).Where(c => c.enabled).ToList();
+            var receivers = live.Where(c => c.gameObject.components.Any(b => b is Behaviour && (FindMethod(b.GetType(), "OnTriggerEnter", 1) != null || FindMethod(b.GetType(), "OnTriggerExit", 1) != null))).ToList();
+            Func<Collider, Collider, bool> touch = (a, b) => a.Contains(b.transform.position) || b.Contains(a.transform.position);
+            foreach (var pair in contacts3D.ToList())
+            {
+                bool alive = live.Contains(pair.Key) && live.Contains(pair.Value);
+                if (alive && touch(pair.Key, pair.Value)) continue;
+                contacts3D.Remove(pair);
+                if (alive) pair.Key.gameObject.SendMessage("OnTriggerExit", pair.Value, SendMessageOptions.DontRequireReceiver);
+            }
+            foreach (Collider a in receivers)
+                foreach (Collider b in live)
+                    if (a.gameObject != b.gameObject && touch(a, b) && contacts3D.Add(new KeyValuePair<Collider, Collider>(a, b)))
+                        a.gameObject.SendMessage("OnTriggerEnter", b, SendMessageOptions.DontRequireReceiver);
         }
 
         static List<Behaviour> LiveBehaviours()
@@ -231,7 +271,16 @@ namespace UnityEngine
             else obj.destroyed = true;
         }
 
-        internal static MethodInfo FindMethod(Type t, string name, int args)
+        static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
+
+        internal static MethodInfo FindMethod(Type type, string name, int args)
+        {
+            if (!methods.TryGetValue((type, name, args), out MethodInfo found))
+                methods[(type, name, args)] = found = LookUpMethod(type, name, args);
+            return found;
+        }
+
+        static MethodInfo LookUpMethod(Type t, string name, int args)
         {
             for (; t != null && t != typeof(object); t = t.BaseType)
             {

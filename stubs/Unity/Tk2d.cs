@@ -6,14 +6,15 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
+/// A sprite's geometry: a unit quad.
 public class tk2dSpriteDefinition
 {
     public string name;
-    public Vector3[] positions = new Vector3[0];
-    public Vector3[] normals = new Vector3[0];
-    public Vector4[] tangents = new Vector4[0];
-    public Vector2[] uvs = new Vector2[0];
-    public int[] indices = new int[0];
+    public Vector3[] positions = { new Vector3(-0.5f, -0.5f), new Vector3(0.5f, -0.5f), new Vector3(-0.5f, 0.5f), new Vector3(0.5f, 0.5f) };
+    public Vector3[] normals = { new Vector3(0, 0, -1), new Vector3(0, 0, -1), new Vector3(0, 0, -1), new Vector3(0, 0, -1) };
+    public Vector4[] tangents = { new Vector4(1, 0, 0, 1), new Vector4(1, 0, 0, 1), new Vector4(1, 0, 0, 1), new Vector4(1, 0, 0, 1) };
+    public Vector2[] uvs = { new Vector2(0, 0), new Vector2(1, 0), new Vector2(0, 1), new Vector2(1, 1) };
+    public int[] indices = { 0, 3, 1, 2, 3, 0 };
     public Vector3[] untrimmedBoundsData = { Vector3.zero, Vector3.one };
     public Vector2 texelSize = Vector2.one;
     public Material materialInst = new Material();

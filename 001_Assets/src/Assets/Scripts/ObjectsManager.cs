@@ -281,6 +281,9 @@ namespace TimeManagerEngine
             if (GameConsts.IsStoneheadge(objType))
                 return prefab_stoneHeadge;
 
+            if (GameConsts.IsMagicTree(objType))
+                return prefab_magicTree;
+
             if (GameConsts.IsWaterColumn(objType))
                 return prefab_waterColumn;
 
@@ -485,8 +488,6 @@ namespace TimeManagerEngine
             
             if (obj.IsHall && action == ActionType.Act_Res_Take)
             {
-                Player.I.DecreaseResources(GameLogicManager.I.GetResourcesAmountForAction(action, obj).ResetWorkers(), obj);
-                Player.I.AddResources(GameLogicManager.I.GetResourcesAmountForAction(action, obj).ResetWorkers(), null);
                 reward = null;
             }
             else
@@ -559,7 +560,7 @@ namespace TimeManagerEngine
                 {
                     ObjectType objType = GameConsts.GetUpgradeType(obj.ObjectType);
 
-                    obj.DeInit();
+                    obj.DeInit(true);
                     objectsList.Remove(obj);
 
                     placed = CreateBuilding(obj, objType);

@@ -149,22 +149,7 @@ namespace TimeManagerEngine
 				// Награда за добычу ресурса
 				if (obstacle.creator == ObjectType.Obj_Altar)
 				{
-					if (target.ObjectType == ObjectType.Res_Food)
-					{
-						currReward[ResourceType.Res_Food]++;
-					}
-					else if (target.ObjectType == ObjectType.Res_Wood)
-					{
-						currReward[ResourceType.Res_Wood]++;
-					}
-					else if (target.ObjectType == ObjectType.Res_Gem)
-					{
-						currReward[ResourceType.Res_Gem]++;
-					}
-					else if (target.ObjectType == ObjectType.Res_Stone)
-					{
-						currReward[ResourceType.Res_Stone]++;
-					}
+					currReward.AddResources(ObjectsDataManager.I.GetAltarReward(target.ObjectType));
 				}
 				else
 				{

@@ -71,7 +71,7 @@ namespace TimeManagerEngine {
 
     public void MoveToMetaMapExtra() {
         windowManager.HideAll(true);
-        StartCoroutine(IE_FadeOut(2));
+        StartCoroutine(IE_FadeOut(1));
     }
 
     public void MoveToMainMenu()

@@ -141,6 +141,7 @@ namespace TimeManagerEngine
                 {
                     enemyInstances.Remove((enemy as Gremlin).info);
                     delays.Remove((enemy as Gremlin).info);
+                    enemies.Remove((enemy as Gremlin).info);
                     if (gremlinWasDestroied_event != null)
                         gremlinWasDestroied_event();
                     

@@ -58,14 +58,14 @@ namespace TimeManagerEngine
         {
             uiItem.OnClick += HandleOnClick;
             Player.I.event_sound_volume_changed += HandleOnSoundsVolumeChanged;
-            AppTimer.I.event_GameTimeScaleChanged += HandleGameTimeScaleChanged;
+            AppTimer.I.event_GameTimeScaleChanged += HandleOnTimeScale;
         }
 
         private void OnDisable()
         {
             uiItem.OnClick -= HandleOnClick;
             Player.I.event_sound_volume_changed -= HandleOnSoundsVolumeChanged;
-            AppTimer.I.event_GameTimeScaleChanged -= HandleGameTimeScaleChanged;
+            AppTimer.I.event_GameTimeScaleChanged -= HandleOnTimeScale;
 
             if(EnemyManager.Inited)
                 EnemyManager.I.HandleEnemyDestroyed(this);

@@ -607,7 +607,7 @@ namespace TimeManagerEngine
             else if (obj.IsFarm)
             {
                 Farm farmObj = obj as Farm;
-                if (farmObj.farmState == FarmState.WaitActivating)
+                if (farmObj.farmState == FarmState.WaitActivating || farmObj.farmState == FarmState.Destroyed)
                 {
                     res = ActionType.Act_Obj_Upgrade;
                 }

@@ -231,7 +231,6 @@ namespace TimeManagerEngine
 					objectsIndexes.Add(index, ObjectType.Obst_Waterlily);
 					break;
 				case TaskType.enable_portal:
-					objectsIndexes.Add(index, ObjectType.Obj_Portal02);
 					break;
 				case TaskType.restore_altar:
 					objectsIndexes.Add(index, ObjectType.Obj_Altar);
@@ -274,13 +273,11 @@ namespace TimeManagerEngine
 					objectsIndexes.Add(index, ObjectType.Obj_final_house);
 					break;
 				case TaskType.activate_well:
-					objectsIndexes.Add(index, ObjectType.Obj_Well);
 					break;
 				case TaskType.grade_flower_altar:
 					objectsIndexes.Add(index, ObjectType.Obj_flower_altar);
 					break;
 				case TaskType.grade_lighthouse:
-					objectsIndexes.Add(index, ObjectType.Obj_Tower);
 					break;
 				default:
 					if (taskType[index] != (int)TaskType.NONE)
@@ -395,7 +392,7 @@ namespace TimeManagerEngine
 			{
 				return;
 			}
-			if (obj.IsGrandmaHouse || obj.IsBigPortal || obj.IsMushroom || obj.IsFinalBuilding || obj.ObjectType == ObjectType.Obj_Well)
+			if (obj.IsGrandmaHouse || obj.IsBigPortal || obj.IsMushroom || obj.IsFinalBuilding)
 			{
 				return;
 			}

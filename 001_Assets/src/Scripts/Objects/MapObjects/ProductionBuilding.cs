@@ -68,6 +68,7 @@ namespace TimeManagerEngine
         protected override void Update()
         {
             base.Update();
+            Main();
 
             if (ShouldProduce())
             {

@@ -103,6 +103,7 @@ namespace TimeManagerEngine {
             if (this.farmState == FarmState.Dry)
             {
                 this.farmState = FarmState.ProductionInProgress;
+                return;
             }
             UnityEngine.Debug.LogError("final state " + this.farmState);
         }

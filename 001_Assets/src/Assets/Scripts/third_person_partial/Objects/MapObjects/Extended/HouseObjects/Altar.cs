@@ -33,7 +33,7 @@ namespace TimeManagerEngine {
 
         private void ParseAdditionalInfo2() {
             var str = additionalInfo_2.ToString();
-            if (str.Length < 5) {
+            if (str.Length < 6) {
                 str = DEFAULT_CONFIG_STR;
             }
             // parse time
