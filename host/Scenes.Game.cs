@@ -56,6 +56,8 @@ namespace Host
             Set(handler, "mainCamera", camera);
             Set(handler, "tk2DCamera", camera.gameObject.AddComponent<tk2dCamera>());
 
+            TutorialPrefabs(UnityEngine.Object.FindObjectOfType<TutorialsManager>());
+            HintParts(managers, Runtime.Roots.First(o => o.name == "UI").transform);
             FillUnset(Runtime.Roots.ToList(), typeof(Player).Assembly);
         }
 
