@@ -240,7 +240,7 @@ namespace Host
             timer.stars = Enumerable.Range(1, 3).Select(i => Star("Star" + i, timerPanel, true)).ToArray();
             timer.starsAnims = timer.stars.Select(s => s.AddComponent<Animation>()).ToArray();
             timer.timeProgress = Make<tk2dUIProgressBar>("Progress", timerPanel);
-            timer.hideEffect = timerPanel.gameObject.AddComponent<ParticleSystem>();
+            timer.hideEffect = Make<ParticleSystem>("HideEffect", timerPanel, false);
 
             var tasks = Make<TasksPanel>("TasksPanel", ui);
             tasks.tasks = Enumerable.Range(1, 6).Select(i => Text("Text", Obj("Goal" + i, tasks.transform).transform)).ToArray();

@@ -33,7 +33,7 @@ namespace Host
                 panel.giveIcons = Icon("Icon", panel.giveGroup.transform);
                 panel.giveValues = Text("Value", panel.giveIcons.transform);
                 panel.enoughColor = Color.white;
-                panel.notEnoughColor = Color.red;
+                panel.notEnoughColor = new Color(1f, 0f, 0f, 1f);
                 return panel;
             }).ToArray();
 
@@ -56,6 +56,13 @@ namespace Host
                 item.sprite_coolDownLine.SetSprite((tk2dSpriteCollectionData)null, "boost_cooldown");
                 item.workTimeProgressBar = Make<tk2dUIProgressBar>("WorkTime", item.transform, false);
             }
+
+            // The worker's tool clips strike every 0.8 s: stone chips, sparks and wood chips at the work point.
+            GameObject model = objects.prefab_worker.transform.Find("Model").gameObject;
+            model.AddComponent<WorkerAnimationEvents>().target = objects.prefab_worker.GetComponent<Worker>();
+            foreach (var (clip, method) in new[] { ("Pick", "Spawn_PickEffect"), ("Hammer", "Spawn_HummerEffect"), ("Axe", "Spawn_AxeEffect") })
+                model.GetComponent<Animator>().AddClip(AnimationClip.Create(clip, 60f,
+                    Enumerable.Range(0, 75).Select(i => new System.Collections.Generic.KeyValuePair<float, string>(0.4f + 0.8f * i, method)).ToArray()));
 
             // Effects: each prefab shows a sprite named after it while it lives.
             var effects = managers.GetComponentInChildren<EffectManager>();

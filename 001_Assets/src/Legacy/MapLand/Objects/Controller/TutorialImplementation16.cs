@@ -107,6 +107,7 @@ namespace TimeManagerEngine
         /// <summary> Handler, called when the gremlin was created. </summary>
         private void GremlinWasCreated_handler(Gremlin gremlin)
         {
+            if (!gameObject.activeSelf) return;
             gremlinWasCreatedHandlerCalled = true;
             GameGUIManager.I.UIBlockerSetActive(true);
             EnemyManager.I.gremlinWasCreated_event -= GremlinWasCreated_handler;

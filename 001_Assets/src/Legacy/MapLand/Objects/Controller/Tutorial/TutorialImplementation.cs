@@ -31,6 +31,8 @@ namespace TimeManagerEngine
         /// <summary>   Скрывает текущую подсказку и показывает следующую; после последней обучение заканчивается. </summary>
         protected virtual void Next()
         {
+            if (!gameObject.activeSelf) return; // ended or switched off: events it waits for no longer step it on
+
             HideCurrent();
             curTutorialIndex++;
 
@@ -57,6 +59,12 @@ namespace TimeManagerEngine
 
         protected virtual void OnFinish()
         {
+        }
+
+        /// <summary>   Кнопка «Дальше» на подсказке. </summary>
+        protected void OnNextButton_Clicked()
+        {
+            Next();
         }
 
         /// <summary>   Нажатие на кнопку подсказки передаётся объекту карты под ней. </summary>

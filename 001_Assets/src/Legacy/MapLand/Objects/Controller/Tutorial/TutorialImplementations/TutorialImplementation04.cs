@@ -14,6 +14,17 @@ namespace Tutorial.TutorialImplementations
 
         #endregion FIELDS: PRIVATE
         
+        #region METHODS: PRIVATE (MonoBehaviour)
+
+        /// <summary>   Hidden (switched off) while the demo holds the time: the time runs again. </summary>
+        private void OnDisable()
+        {
+            if (!m_IsNeedToRunWaiter)
+                AppTimer.I.gameTimeScale = 1f;
+        }
+
+        #endregion METHODS: PRIVATE (MonoBehaviour)
+
         #region METHODS: PUBLIC
 
         public void OnActionQueueButton_Clicked(tk2dUIItem btn)
