@@ -13,14 +13,6 @@ namespace Game.Tests
     /// the humorist's speed-up, farms, garden and dead trees, landmarks and the market hall.
     public class BuildingsTests : HostTest
     {
-        void Play(int level)
-        {
-            StartWith("Bob");
-            Player.I.CurrentLevel = level;
-            Runtime.LoadSceneNow("Game_temp");
-            Run("wait 3", "click StartPanel/Ok", "wait 2", "click StartMessage/Ok");
-        }
-
         static ResourcesAmount Stock { get { return Player.I.ResourcesHave; } }
 
         /// Progress of the level goal of that TaskType value.
@@ -31,20 +23,10 @@ namespace Game.Tests
             return ObjectsManager.I.objectsList.OfType<T>().Single(o => o != null && o.ObjectType == type);
         }
 
-        static string Printed(Action action)
-        {
-            TextWriter saved = Console.Out;
-            var output = new StringWriter();
-            Console.SetOut(output);
-            try { action(); }
-            finally { Console.SetOut(saved); }
-            return output.ToString();
-        }
-
         [Fact]
         public void SwampPitBridge_EachClearedOpensTheWayToTheNext_AndCountsItsGoal()
         {
-            Play(2);
+            PlayLevel(2);
             Run("click obst_pit01");
             Assert.Empty(ActionsQueueManager.I.actionsQueue); // behind the swamp: no way
             Assert.Equal(20, Stock.food);
@@ -66,7 +48,7 @@ namespace Game.Tests
         [Fact]
         public void MarketHall_FirstClickShowsTheTrade_NextPaysAndTheWorkerBringsTheGems()
         {
-            Play(2);
+            PlayLevel(2);
             Run("click obst_swamp01", "wait 5", "click obst_pit01", "wait 5", "click obst_bridge01_left_broken", "wait 6", "click market_hall");
             Assert.Equal("5", TextOf("TradePanel/From/Amount"));
             Assert.Equal("resurses_cristall_1", Find<tk2dSprite>("TradePanel/To").SpriteName);
@@ -85,7 +67,7 @@ namespace Game.Tests
         [Fact]
         public void BuildingPlaces_BuildEachOfTheEightKinds_AndBuiltHousesAddTheirUnits()
         {
-            Play(3);
+            PlayLevel(3);
             for (int i = 1; i <= 8; i++) Run("click BuildingArea(Clone)#" + i);
             Assert.Equal(0, Stock.wood + Stock.stone + Stock.gem);
             Run("wait 25");
@@ -101,7 +83,7 @@ namespace Game.Tests
         [Fact]
         public void Upgrade_HousesProductionAndPigeonHouseUpToTheAllowedTier_KeepingUnitsAndProduct()
         {
-            Play(4);
+            PlayLevel(4);
             House house = One<House>(ObjectType.Obj_House01);
             Unit worker = house.workers[0];
             Run("wait 11");
@@ -122,7 +104,7 @@ namespace Game.Tests
         [Fact]
         public void Production_EachBuildingMakesItsResourceAfterItsTime_TakingItStartsTheNext()
         {
-            Play(4);
+            PlayLevel(4);
             Run("wait 5");
             Assert.True(One<ProductionBuilding>(ObjectType.Obj_Quarry01).product == null);
             Run("wait 6");
@@ -140,7 +122,7 @@ namespace Game.Tests
         [Fact]
         public void SpeedUp_WithNoUpgradeLeftTheHumoristGoesInAndProductionRunsTwiceAsFast()
         {
-            Play(4);
+            PlayLevel(4);
             var sawmill = One<ProductionBuilding>(ObjectType.Obj_Sawmill01);
             Assert.True(sawmill.m_HumoristIcon.activeSelf);
             Assert.False(One<ProductionBuilding>(ObjectType.Obj_Mill01).m_HumoristIcon.activeSelf); // it can still be upgraded
@@ -159,7 +141,7 @@ namespace Game.Tests
         [Fact]
         public void Farms_DestroyedIsRestored_DryNeedsAFiremansWater_NormalIsHarvested()
         {
-            Play(6);
+            PlayLevel(6);
             Farm normal = ObjectsManager.I.objectsList.OfType<Farm>().First();
             Farm dry = One<Farm>(ObjectType.Obj_Farm02);
             Farm destroyed = ObjectsManager.I.objectsList.OfType<Farm>().Single(f => f.isDestroyed);
@@ -182,7 +164,7 @@ namespace Game.Tests
         [Fact]
         public void Trees_BedIsPlantedAndTheSproutWateredIntoATree_DeadTreeIsRestored()
         {
-            Play(6);
+            PlayLevel(6);
             Run("click BuildingArea(Clone)", "click garden_bed_1", "click garden_tress_burnen_1", "wait 9");
             Assert.NotNull(GameHost.FindActive("garden_sprout"));
             Assert.NotNull(GameHost.FindActive("garden_tress_2"));
@@ -196,7 +178,7 @@ namespace Game.Tests
         [Fact]
         public void Landmarks_EachIsRestoredShowsItAndCountsItsGoal()
         {
-            Play(5);
+            PlayLevel(5);
             Bees bees = ObjectsManager.I.objectsList.OfType<Bees>().Single();
             foreach (string name in new[] { "stonehenge_part_1_broken", "magic_tree", "beehive_1_destroy", "Fishnet_broken", "TowerCE", "ship_0" }) Run("click " + name);
             Run("wait 25");
@@ -210,7 +192,7 @@ namespace Game.Tests
         [Fact]
         public void Landmarks_StatueAndCastle()
         {
-            Play(6);
+            PlayLevel(6);
             Castle castle = ObjectsManager.I.objectsList.OfType<Castle>().Single();
             Assert.False(castle.GetComponent<Renderer>().enabled);
             Run("click statue_broken", "click castle", "wait 20");
@@ -225,7 +207,7 @@ namespace Game.Tests
         [Fact]
         public void Prefabs_EveryObjectOfTheLevelsHasItsOwnClass_AndClonesHaveTheirOwnWorkPoints()
         {
-            Play(6);
+            PlayLevel(6);
             ObjectsManager objects = ObjectsManager.I;
             Assert.IsType<MagicTree>(objects.GetPrefab(ObjectType.Obj_MagicTree).GetComponent<BaseObject>());
             Assert.IsType<Hall>(objects.GetPrefab(ObjectType.Obj_Hall).GetComponent<BaseObject>());

@@ -10,17 +10,6 @@ namespace Game.Tests
     /// Boosts, trophies, hints and effects of the level scene, played through Game_temp on the shipped levels.
     public class FeedbackTests : HostTest
     {
-        void Play(int level, Mode mode = Mode.Standart)
-        {
-            StartWith("Bob");
-            Player.I.CurrentMode = mode;
-            Player.I.TutorialEnabled = false;
-            Player.I.MaxAvailableLevel = level;
-            Player.I.CurrentLevel = level;
-            Runtime.LoadSceneNow("Game_temp");
-            Run("wait 3", "click StartPanel/Ok", "wait 2", "click StartMessage/Ok");
-        }
-
         static BoostsManager.Boost Boost(BoostsManager.BoostType type) { return BoostsManager.I.boosts[type]; }
         static int Trophy(AchievementType type) { return Player.I.achievements[(int)type]; }
         static T One<T>() where T : Component { return Object.FindObjectsOfType<T>().Single(); }
@@ -39,7 +28,7 @@ namespace Game.Tests
         [Fact]
         public void BoostRules_CooldownFromTheStart_DurationThenCooldownAgain_FreezeOffInEasy()
         {
-            Play(7);
+            PlayLevel(7, false);
             Assert.Null(GameHost.FindActive("BoostsPanel/FreezeTime"));
             Assert.NotNull(GameHost.FindActive("BoostsPanel/MovementSpeed"));
             Assert.NotNull(GameHost.FindActive("BoostsPanel/WorkSpeed"));
@@ -74,7 +63,7 @@ namespace Game.Tests
         [Fact]
         public void Boosts_FreezeStopsTheTimer_SpeedDoublesThePace_WorkHalvesTheWorkTime()
         {
-            Play(13);
+            PlayLevel(13, false);
             Assert.InRange(Boost(BoostsManager.BoostType.FreezeTime).RemainingCooldownTime, 119f, 120f);
             Run("wait 120", "click FreezeTime");
             Assert.True(Boost(BoostsManager.BoostType.FreezeTime).isWorking);
@@ -85,7 +74,7 @@ namespace Game.Tests
             Assert.True(Find<tk2dUIProgressBar>("TimerPanel/Progress").Value < progress);
             Assert.Equal(1, Trophy(AchievementType.TimeMasters));
 
-            Play(7);
+            PlayLevel(7, false);
             Run("wait 40", "click MovementSpeed", "click WorkSpeed");
             Find<tk2dUIItem>("altar_broken").SimulateClick();
             Runtime.Run(0.1f);
@@ -104,7 +93,7 @@ namespace Game.Tests
         [Fact]
         public void Trophies_EarnedOnceWithAToast_ShownInFinishPanelAndAchievementsPanel_AndSaved()
         {
-            Play(1);
+            PlayLevel(1, false);
             Run("click res_food", "wait 6", "click obst_stone01");
             Until(() => Trophy(AchievementType.Sinker) == 1);
             Run("wait 0.1");
@@ -138,7 +127,7 @@ namespace Game.Tests
         [Fact]
         public void TrophyRules_HiddenObjectMovableObstacleStarsLastLevelsAndAll()
         {
-            Play(13);
+            PlayLevel(13, false);
             int[] counted = { 15, 18, 19, 20, 21, 22, 25 };                   // Lifeguard, FathersDaughter, Expert01-03, AllTrophies, MovableObst
             for (int i = 0; i < 31; i++) Player.I.achievements[i] = counted.Contains(i) ? 0 : 1;   // 24 earned before
             Run("click hidden_object_02", "click zuzu", "wait 4");
@@ -163,7 +152,7 @@ namespace Game.Tests
         [Fact]
         public void TrophyRules_EachGoalTrophyWhenItsGoalIsMet()
         {
-            Play(13);
+            PlayLevel(13, false);
             var goals = new (TaskType task, int level, AchievementType trophy)[]
             {
                 (TaskType.build_sawmill01, 13, AchievementType.Architect), (TaskType.grade_lighthouse, 13, AchievementType.Lighthouse),
@@ -196,7 +185,7 @@ namespace Game.Tests
         [Fact]
         public void Hints_PanelsNearTheObject_PathHighlight_WorkCountdown_UpgradeIcon_PeriodicHighlight()
         {
-            Play(1);
+            PlayLevel(1, false);
             Obstacle wood = Object.FindObjectsOfType<Obstacle>().Single(o => o.ObjectType == ObjectType.Obst_Wood01);
             Run("click res_wood");                                             // behind the wood obstacle
             Transform panel = GameHost.FindActive("NoWayPanel").transform;
@@ -217,7 +206,7 @@ namespace Game.Tests
             Assert.Matches("00:0[1-9]", TextOf("WorkPanel(Clone)/Timer"));    // the work countdown over the stone
             Until(() => GameHost.FindActive("WorkPanel(Clone)") == null, 10f);
 
-            Play(13);
+            PlayLevel(13, false);
             Assert.Equal("building_not_enough_resources_to_upgrade", Find<tk2dSprite>("House01(Clone)/UpgradeIcon").SpriteName);
             Player.I.AddResources(new ResourcesAmount { food = 50, wood = 50, stone = 50, gem = 50 }, null);
             Assert.Equal("building_enough_resources_to_upgrade", Find<tk2dSprite>("House01(Clone)/UpgradeIcon").SpriteName);
@@ -226,7 +215,7 @@ namespace Game.Tests
         [Fact]
         public void Hints_NoWellSheepfoldAndNotEnoughResourcesPanels_AndTheHallInfoPanel()
         {
-            Play(10);
+            PlayLevel(10, false);
             Run("click Sheep(Clone)");
             Assert.Equal("Restore the sheepfold!", TextOf("SheepfoldPanel"));
             Run("wait 2");
@@ -236,7 +225,7 @@ namespace Game.Tests
             Run("click Sheep(Clone)");
             Assert.Null(GameHost.FindActive("TradePanel"));
 
-            Play(8);
+            PlayLevel(8, false);
             Run("click garden_bed_1", "wait 12");
             foreach (WaterColumn column in Object.FindObjectsOfType<WaterColumn>()) column.isDestroyed = true;
             Run("click garden_sprout");
@@ -255,7 +244,7 @@ namespace Game.Tests
         [Fact]
         public void Effects_MadeWhenAskedRemovedWhenDone_TheFinishWaitsForTheFireworks()
         {
-            Play(1);
+            PlayLevel(1, false);
             Run("click res_food", "wait 6", "click obst_stone01");
             Until(() => GameHost.FindActive("EffectStoneDestruction(Clone)") != null);      // the pick's strikes
             Until(() => Trophy(AchievementType.Sinker) == 1);

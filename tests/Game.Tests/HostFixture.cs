@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Host;
+using TimeManagerEngine;
 using UnityEngine;
 using Xunit;
 
@@ -14,7 +15,38 @@ namespace Game.Tests
         protected readonly GameHost host = new GameHost();
         protected readonly string prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".tsv");
 
-        protected void Start() { host.Start(prefs); }
+        bool started;
+
+        protected void Start()
+        {
+            host.Start(prefs);
+            started = true;
+        }
+
+        /// Plays the level with the profile Bob (made on the first call): its scene loaded, and unless told
+        /// otherwise StartPanel and StartMessage passed so that the clock runs.
+        protected void PlayLevel(int level, bool tutorials = true, Mode mode = Mode.Standart, bool pressStart = true)
+        {
+            if (!started) StartWith("Bob");
+            Player.I.TutorialEnabled = tutorials;
+            Player.I.CurrentMode = mode;
+            Player.I.MaxAvailableLevel = level;
+            Player.I.CurrentLevel = level;
+            Runtime.LoadSceneNow("Game_temp");
+            Run("wait 3");
+            if (pressStart) Run("click StartPanel/Ok", "wait 2", "click StartMessage/Ok");
+        }
+
+        /// What the action writes to the console.
+        protected static string Printed(Action action)
+        {
+            TextWriter saved = Console.Out;
+            var output = new StringWriter();
+            Console.SetOut(output);
+            try { action(); }
+            finally { Console.SetOut(saved); }
+            return output.ToString();
+        }
 
         /// Starts with the named profiles already made through the first-launch panel.
         protected void StartWith(params string[] players)

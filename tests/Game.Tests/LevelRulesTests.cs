@@ -8,20 +8,12 @@ namespace Game.Tests
     /// The rules the level jobs rest on, checked on the objects of level 1.
     public class LevelRulesTests : HostTest
     {
-        void LoadLevel()
-        {
-            StartWith("Bob");
-            Player.I.CurrentLevel = 1;
-            Runtime.LoadSceneNow("Game_temp");
-            Run("wait 3");
-        }
-
         static BaseObject Object(ObjectType type) { return ObjectsManager.I.objectsList.First(o => o.ObjectType == type); }
 
         [Fact]
         public void AvailableAction_FollowsTheObjectAndItsTier()
         {
-            LoadLevel();
+            PlayLevel(1, pressStart: false);
             Assert.Equal(ActionType.Act_Obst_Remove, GameLogicManager.I.GetAvailableAction(Object(ObjectType.Obst_Stone01), false));
             Assert.Equal(ActionType.Act_Res_Take, GameLogicManager.I.GetAvailableAction(Object(ObjectType.Res_Food), false));
             Assert.Equal(ActionType.Act_Obj_Build, GameLogicManager.I.GetAvailableAction(Object(ObjectType.Obj_BuildingPlace), false));
@@ -33,7 +25,7 @@ namespace Game.Tests
         [Fact]
         public void CostsRewardsAndTimes_ComeFromTheConfig()
         {
-            LoadLevel();
+            PlayLevel(1, pressStart: false);
             ResourcesAmount cost = ObjectsDataManager.I.GetObstRemoveCost(ObjectType.Obst_Stone02);
             Assert.Equal((6, 2), (cost.food, cost.worker));
             Assert.Equal(5, ObjectsDataManager.I.GetReward(ObjectType.Res_Food, ActionType.Act_Res_Take).food);
@@ -47,7 +39,7 @@ namespace Game.Tests
         [Fact]
         public void Goals_CountHigherTiersAsTheFirstAndStockAsItChanges()
         {
-            LoadLevel();
+            PlayLevel(1, pressStart: false);
             var stone02 = new GameObject("stone").AddComponent<Obstacle>();
             stone02.ObjectType = ObjectType.Obst_Stone02;
             GameLogicManager.I.BeforeObjectDestroyed(stone02);

@@ -10,15 +10,6 @@ namespace Game.Tests
     /// a stone and a wood obstacle, and a building place for a mill.
     public class LevelTests : HostTest
     {
-        void PlayLevel(bool pressStart = true)
-        {
-            StartWith("Bob");
-            Player.I.CurrentLevel = 1;
-            Runtime.LoadSceneNow("Game_temp");
-            Run("wait 3");
-            if (pressStart) Run("click StartPanel/Ok", "wait 2", "click StartMessage/Ok");
-        }
-
         static int Food { get { return Player.I.ResourcesHave.food; } }
 
         [Fact]
@@ -43,7 +34,7 @@ namespace Game.Tests
         [Fact]
         public void Intro_ShowsTheGoalsThenStartsTheClock()
         {
-            PlayLevel(false);
+            PlayLevel(1, pressStart: false);
             Assert.Equal("Level 1: goals", TextOf("StartPanel/Title"));
             Assert.Contains("Remove stone", TextOf("StartPanel/Goal2/Text"));
             Assert.Equal(0f, AppTimer.I.gameTimeScale);
@@ -57,7 +48,7 @@ namespace Game.Tests
         [Fact]
         public void Goals_CountAndAreMarkedSolved()
         {
-            PlayLevel();
+            PlayLevel(1);
             Assert.Contains("(5)", TextOf("TasksPanel/Goal1/Text"));
             Run("click res_food", "wait 6");
             Assert.Equal(15, TaskManager.I.taskHaveAmount[0]);
@@ -69,7 +60,7 @@ namespace Game.Tests
         [Fact]
         public void Timer_LosesAStarAtEachTime_AndEasyModeKeepsThem()
         {
-            PlayLevel();
+            PlayLevel(1);
             Run("wait 89");
             Assert.Equal(3, Player.I.currStarsAmount);
             Run("wait 2");
@@ -88,7 +79,7 @@ namespace Game.Tests
         [Fact]
         public void Click_QueuesWithCostAndCancelsWithRefund()
         {
-            PlayLevel();
+            PlayLevel(1);
             Run("click obst_stone01");
             Assert.Equal(7, Food);
             Assert.Equal("7", TextOf("ResourcesPanel/Food"));
@@ -99,7 +90,7 @@ namespace Game.Tests
         [Fact]
         public void Click_WithoutResourcesOrWayShowsItsPanel()
         {
-            PlayLevel();
+            PlayLevel(1);
             Run("click res_wood");
             Assert.NotNull(GameHost.FindActive("NoWayPanel"));
             Assert.Empty(ActionsQueueManager.I.actionsQueue);
@@ -116,7 +107,7 @@ namespace Game.Tests
         [Fact]
         public void Units_WalkWorkAndBringTheRewardHome()
         {
-            PlayLevel();
+            PlayLevel(1);
             Worker worker = ObjectsManager.I.housesList[0].workers.OfType<Worker>().Single();
             Run("click res_food");
             Assert.True(worker.gameObject.activeInHierarchy);
@@ -131,7 +122,7 @@ namespace Game.Tests
         [Fact]
         public void RemoveStone_OpensItsPointAndTheBuildingPlaceBuildsAMill()
         {
-            PlayLevel();
+            PlayLevel(1);
             PathPoint stonePoint = PathGraph.I.GetPathPointById(3);
             Assert.True(stonePoint.IsObstaclePoint);
             Run("click obst_stone01", "wait 12");
@@ -145,7 +136,7 @@ namespace Game.Tests
         [Fact]
         public void Pause_StopsTheClockAndLeadsThroughConfirm()
         {
-            PlayLevel();
+            PlayLevel(1);
             Run("click Pause");
             Assert.Equal(0f, AppTimer.I.gameTimeScale);
             Run("click PausePanel/Settings", "click SettingsPanel/Ok");
@@ -163,7 +154,7 @@ namespace Game.Tests
         [Fact]
         public void Finish_SavesStarsOpensTheNextLevelAndContinuesToTheMap()
         {
-            PlayLevel();
+            PlayLevel(1);
             Run("click res_food", "wait 6", "click obst_stone01", "wait 12", "click building_place01", "wait 16");
             Assert.NotNull(GameHost.FindActive("FinishPanel"));
             Assert.Equal(3, Player.I.levelStars[0]);
@@ -176,7 +167,7 @@ namespace Game.Tests
         [Fact]
         public void ModeChange_SendsToTheMapAndTheTutorialSwitchNeedsATutorial()
         {
-            PlayLevel();
+            PlayLevel(1);
             Assert.Null(GameHost.FindActive("TutorialSwitch"));
             Player.I.CurrentMode = Mode.Easy;
             Run("wait 10");
@@ -186,7 +177,7 @@ namespace Game.Tests
         [Fact]
         public void Camera_ZoomsWithinItsBoundsAndPansWhenZoomedIn()
         {
-            PlayLevel();
+            PlayLevel(1);
             var camera = Object.FindObjectOfType<tk2dCamera>();
             Input.ScrollWheel = 1f;
             Run("wait 2");

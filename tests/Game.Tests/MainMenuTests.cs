@@ -182,14 +182,10 @@ namespace Game.Tests
         public void Links_OpenTheirAddresses()
         {
             StartWith("Bob");
-            TextWriter saved = Console.Out;
-            var output = new StringWriter();
-            Console.SetOut(output);
-            try { Run("click PrivacyPolicy", "click TermsOfService", "click OurGames"); }
-            finally { Console.SetOut(saved); }
-            Assert.Contains("OpenURL: https://studio.example/pp/", output.ToString());
-            Assert.Contains("OpenURL: https://studio.example/tos/", output.ToString());
-            Assert.Contains("OpenURL: https://store.example/apps/developer?id=sample-studio", output.ToString());
+            string output = Printed(() => Run("click PrivacyPolicy", "click TermsOfService", "click OurGames"));
+            Assert.Contains("OpenURL: https://studio.example/pp/", output);
+            Assert.Contains("OpenURL: https://studio.example/tos/", output);
+            Assert.Contains("OpenURL: https://store.example/apps/developer?id=sample-studio", output);
         }
 
         [Fact]

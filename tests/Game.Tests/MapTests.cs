@@ -31,16 +31,6 @@ namespace Game.Tests
 
         static string SpriteOf(string name) { return Find<tk2dSprite>(name).SpriteName; }
 
-        static string Printed(Action action)
-        {
-            TextWriter saved = Console.Out;
-            var output = new StringWriter();
-            Console.SetOut(output);
-            try { action(); }
-            finally { Console.SetOut(saved); }
-            return output.ToString();
-        }
-
         [Fact]
         public void Play_FirstTimeGoesThroughComics01AndSavesTheFlag_ThenToTheMap()
         {

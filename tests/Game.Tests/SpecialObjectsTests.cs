@@ -11,15 +11,6 @@ namespace Game.Tests
     /// The special objects and enemies of levels 7..13 and 50, played through the Game_temp scene.
     public class SpecialObjectsTests : HostTest
     {
-        void Play(int level)
-        {
-            StartWith("Bob");
-            Player.I.MaxAvailableLevel = level;
-            Player.I.CurrentLevel = level;
-            Runtime.LoadSceneNow("Game_temp");
-            Run("wait 3", "click StartPanel/Ok", "wait 2", "click StartMessage/Ok");
-        }
-
         static ResourcesAmount Have { get { return Player.I.ResourcesHave; } }
         static T One<T>() where T : Component { return Object.FindObjectsOfType<T>().Single(); }
         static int Goal(TaskType type) { return TaskManager.I.taskHaveAmount[System.Array.IndexOf(TaskManager.I.taskType, (int)type)]; }
@@ -35,7 +26,7 @@ namespace Game.Tests
         [Fact]
         public void Altar_RestoredProducesItsResourcesInTurnPayingTheConfiguredReward()
         {
-            Play(7);
+            PlayLevel(7);
             Assert.Contains(BoostsManager.I.boosts.Values, b => b.isAvailable);
             Run("click altar_broken");
             Until(() => One<Altar>().isRestored && One<Altar>().product != null);
@@ -50,7 +41,7 @@ namespace Game.Tests
         [Fact]
         public void Altar_AFiveDigitCodeFallsBackToTheDefault()
         {
-            Play(7);
+            PlayLevel(7);
             var altar = Object.Instantiate(ObjectsManager.I.prefab_altar).GetComponent<Altar>();
             altar.additionalInfo_2 = 10508;
             altar.ObjectPathPoint = PathGraph.I.pathPoints[0];
@@ -63,7 +54,7 @@ namespace Game.Tests
         [Fact]
         public void Cableway_RestoredCarriesAUnitToTheOtherStation()
         {
-            Play(7);
+            PlayLevel(7);
             Run("click ObjectsManager/Obstacle(Clone)");
             Assert.Contains("No way!", Screen());
             Run("click station", "wait 10");
@@ -77,7 +68,7 @@ namespace Game.Tests
         [Fact]
         public void Well_RestoredThenActivatedByAWizard_CountsBothGoals()
         {
-            Play(8);
+            PlayLevel(8);
             var well = Object.FindObjectsOfType<WaterColumn>().Single(w => w.ObjectType == ObjectType.Obj_Well);
             Run("click well_destroyed");
             Until(() => !well.isDestroyed);
@@ -94,7 +85,7 @@ namespace Game.Tests
         [Fact]
         public void Fern_HoldsBackWorkersUntilAFiremanOpensIt_ThenFiremenQueueAtTheWaterColumn()
         {
-            Play(8);
+            PlayLevel(8);
             var fern = Object.FindObjectsOfType<Obstacle>().Single(o => o.IsFern);
             Run("click garden_bed_1#2");
             Assert.Contains("No way!", Screen());
@@ -113,7 +104,7 @@ namespace Game.Tests
         [Fact]
         public void Portals_RepairedThenActivated_UnitsPassThrough()
         {
-            Play(9);
+            PlayLevel(9);
             var portals = Object.FindObjectsOfType<Portal>();
             Run("click Portal(Clone)");
             Until(() => portals.All(p => p.Rebuilded));
@@ -128,7 +119,7 @@ namespace Game.Tests
         [Fact]
         public void BigPortal_EachStepHasItsCost_TheLastCountsItsGoal()
         {
-            Play(9);
+            PlayLevel(9);
             Run("click Portal(Clone)", "wait 4", "click Portal(Clone)", "wait 7");
             var big = One<BigPortal>();
             int gem = Have.gem;
@@ -149,7 +140,7 @@ namespace Game.Tests
         [Fact]
         public void Sheep_AFiremanCatchesItAndEscortsItToTheRestoredFold()
         {
-            Play(10);
+            PlayLevel(10);
             Assert.NotNull(GameHost.FindActive("market_hall"));
             Run("click Sheep(Clone)");
             Assert.Contains("Restore the sheepfold!", Screen());
@@ -165,7 +156,7 @@ namespace Game.Tests
         [Fact]
         public void GrandmaHouse_BuiltThenWorkedByFiremen()
         {
-            Play(10);
+            PlayLevel(10);
             var grandma = One<GrandmaHouse>();
             Run("click grandma_house");
             Until(() => grandma.CurrentStep == 1, 15f);
@@ -179,7 +170,7 @@ namespace Game.Tests
         [Fact]
         public void SleepyheadTrollAndKraken_AWizardRemovesThem_ThenLiliesArePlanted()
         {
-            Play(11);
+            PlayLevel(11);
             Run("click sleepyhead");
             Until(() => !PathGraph.I.GetPathPointById(3).IsObstaclePoint);
             Run("click troll", "wait 1.5");
@@ -198,7 +189,7 @@ namespace Game.Tests
         [Fact]
         public void Gremlin_ComesAfterTheStoneAndItsDelay_PicksUpFoodAndDropsItWhenChased()
         {
-            Play(12);
+            PlayLevel(12);
             Run("wait 3");
             Assert.Empty(Object.FindObjectsOfType<Gremlin>());   // the stone is still there
             Run("click obst_stone01");
@@ -218,7 +209,7 @@ namespace Game.Tests
         [Fact]
         public void Chest_ThreeClicksOpenIt_AndItsSoundAndWalkSurviveAPause()
         {
-            Play(12);
+            PlayLevel(12);
             Run("wait 1");
             var chest = One<Chest>();
             Run("wait 3.2", "click Pause", "click Continue");
@@ -235,7 +226,7 @@ namespace Game.Tests
         [Fact]
         public void MovableObstacle_TakenReappearsAtAnotherOfItsPoints()
         {
-            Play(13);
+            PlayLevel(13);
             var zuzu = One<MovableObstacle>();
             Run("click zuzu", "wait 4");
             Assert.Equal("zuzuHide", zuzu.GetComponent<Animator>().current);
@@ -248,7 +239,7 @@ namespace Game.Tests
         [Fact]
         public void HiddenObject_ClickedWindsTheClockBack30Seconds()
         {
-            Play(13);
+            PlayLevel(13);
             Run("wait 40");
             float progress = Find<tk2dUIProgressBar>("TimerPanel/Progress").Value;
             Run("click hidden_object_02");
@@ -260,7 +251,7 @@ namespace Game.Tests
         [Fact]
         public void Level50_UsesTheCollectionEditionPrefabsAndCountsTheirGoalsOnce()
         {
-            Play(50);
+            PlayLevel(50);
             Assert.NotNull(GameHost.FindActive("FlowerAltarCE(Clone)"));
             Assert.NotNull(GameHost.FindActive("MushroomHouseCE(Clone)"));
             Run("click Fishnet_broken", "click TowerCE", "click final_house");

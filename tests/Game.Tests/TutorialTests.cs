@@ -11,20 +11,6 @@ namespace Game.Tests
     /// level when the profile has tutorials on, and the TutorialSwitch hides it or brings it back.
     public class TutorialTests : HostTest
     {
-        bool started;
-
-        void Play(int level, bool tutorials = true, Mode mode = Mode.Standart)
-        {
-            if (!started) StartWith("Bob");
-            started = true;
-            Player.I.TutorialEnabled = tutorials;
-            Player.I.CurrentMode = mode;
-            Player.I.MaxAvailableLevel = level;
-            Player.I.CurrentLevel = level;
-            Runtime.LoadSceneNow("Game_temp");
-            Run("wait 3", "click StartPanel/Ok", "wait 2", "click StartMessage/Ok");
-        }
-
         static TutorialImplementation Tutorial { get { return (TutorialImplementation)SceneKit.Get(TutorialsManager.I, "implementation"); } }
 
         /// The name of the tip shown, or "-" when none is.
@@ -66,7 +52,7 @@ namespace Game.Tests
         [InlineData(18, "click Step1/Ok|click HiddenButton|click Step3/Ok", "Step1 Step2 Step3 -")]
         public void EachTutorial_RunsOnItsLevelStepByStep_AndEnds(int level, string commands, string steps)
         {
-            Play(level);
+            PlayLevel(level);
             Assert.Equal("Tutorial" + level.ToString("00") + "(Clone)", Tutorial.name);
             Assert.NotNull(GameHost.FindActive("TutorialSwitch"));
             Assert.Equal(steps, string.Join(" ", Steps(commands.Split('|'))));
@@ -77,7 +63,7 @@ namespace Game.Tests
         [Fact]
         public void Tutorial02_WaitsForTheBridge_AndAMistakeOnTheWayChangesNothing()
         {
-            Play(2);
+            PlayLevel(2);
             Assert.True(Blocked);
             Run("click Step1/Ok", "click market_hall", "click Step2/Ok");   // the hall is out of reach yet
             Assert.Equal("-", Shown);
@@ -92,7 +78,7 @@ namespace Game.Tests
         [Fact]
         public void Tutorial04_FreezesTimeOnceTheWorkerIsOut_AndTheDequeuedOrderIsRefunded()
         {
-            Play(4);
+            PlayLevel(4);
             Run("click Step1/Hand", "wait 1");
             Assert.Equal(0f, AppTimer.I.gameTimeScale);
             var before = new ResourcesAmount(Player.I.ResourcesHave);
@@ -108,7 +94,7 @@ namespace Game.Tests
         [Fact]
         public void HiddenButton_OnlyItsObjectMovesTheStepOn_AClickElsewhereChangesNothing()
         {
-            Play(18);
+            PlayLevel(18);
             Run("click Step1/Ok", "click Step2/Ok", "click res_food", "wait 3");
             Assert.Equal("Step2", Shown);
             Assert.True(Blocked);
@@ -121,17 +107,17 @@ namespace Game.Tests
         [Fact]
         public void Tutorial16_TheGremlinTipComesAfterTheCurrentStep_AndEasyModeDropsTheClickStep()
         {
-            Play(16);
+            PlayLevel(16);
             Assert.False(Blocked);
             Assert.Equal("Step1 Step2 - Step3 Step4 -", string.Join(" ", Steps("click Step1/Ok", "click Step2/Ok", "click obst_stone01", "wait 6", "click Step3/Ok", "click Step4/Ok")));
-            Play(16, mode: Mode.Easy);
+            PlayLevel(16, mode: Mode.Easy);
             Assert.Equal("Step1 - Step3 Step4 -", string.Join(" ", Steps("click Step1/Ok", "click obst_stone01", "wait 6", "click Step3/Ok", "click Step4/Ok")));
         }
 
         [Fact]
         public void Switch_OffHidesTheTutorialForGood_OnRestartsTheLevelWithIt()
         {
-            Play(2);
+            PlayLevel(2);
             Run("click Step1/Ok", "click TutorialSwitch");
             Assert.Equal("Switch the tutorial off?", TextOf("ConfirmPanel/Body"));
             Run("click ConfirmPanel/Yes");
@@ -152,7 +138,7 @@ namespace Game.Tests
         [Fact]
         public void Switch_OffBeforeTheGremlinComes_TheGremlinBringsNoTipAndNoBlocker()
         {
-            Play(16);
+            PlayLevel(16);
             Run("click TutorialSwitch", "click ConfirmPanel/Yes", "click obst_stone01", "wait 6");
             Assert.NotEmpty(Object.FindObjectsOfType<Gremlin>());
             Assert.Equal("-", Shown);
@@ -163,7 +149,7 @@ namespace Game.Tests
         [Fact]
         public void Switch_OffWhileTutorial04HoldsTheTime_LetsTheTimeRunAgain()
         {
-            Play(4);
+            PlayLevel(4);
             Run("click Step1/Hand", "wait 1", "click TutorialSwitch", "click ConfirmPanel/Yes");
             Assert.Equal("-", Shown);
             Assert.Equal(1f, AppTimer.I.gameTimeScale);
@@ -172,7 +158,7 @@ namespace Game.Tests
         [Fact]
         public void Launch_ResetsTheCamera_AlsoAfterTheSwitchRestartedTheLevel()
         {
-            Play(2, tutorials: false);
+            PlayLevel(2, tutorials: false);
             Run("click TutorialSwitch", "click ConfirmPanel/Yes", "wait 3", "click StartPanel/Ok", "wait 2");
             Object.FindObjectOfType<tk2dCamera>().ZoomFactor = 2f;
             Run("click StartMessage/Ok");
@@ -183,10 +169,10 @@ namespace Game.Tests
         [Fact]
         public void NoTutorial_OnALevelWithoutOne_OrWhenTheProfileHasThemOff()
         {
-            Play(1);
+            PlayLevel(1);
             Assert.Null(Tutorial);
             Assert.Null(GameHost.FindActive("TutorialSwitch"));
-            Play(12, tutorials: false);
+            PlayLevel(12, tutorials: false);
             Assert.Null(Tutorial);
             Assert.Equal("Tutorial on", TextOf("TutorialSwitch/Label"));
         }
