@@ -44,9 +44,9 @@ namespace Host
                     Upgradeable(new[] { house.gameObject });
                     WorkPoints(house, 3);
                 }
-            foreach (GameObject go in houseLists.Concat(new[] { objects.prefabs_mills, objects.prefabs_sawmills, objects.prefabs_quarries, objects.prefabs_mines }).SelectMany(l => l))
-                go.GetComponent<BaseObject>().spriteObject.SetSprite((tk2dSpriteCollectionData)null, go.name.ToLowerInvariant());
             var production = new[] { objects.prefabs_mills, objects.prefabs_sawmills, objects.prefabs_quarries, objects.prefabs_mines };
+            foreach (GameObject go in houseLists.Concat(production).SelectMany(l => l))
+                go.GetComponent<BaseObject>().spriteObject.SetSprite((tk2dSpriteCollectionData)null, go.name.ToLowerInvariant());
             for (int k = 0; k < 4; k++)
                 foreach (GameObject go in production[k])
                 {

@@ -116,22 +116,23 @@ namespace Host
         static T MapObject<T>(string name, int workPoints = 1) where T : BaseObject
         {
             GameObject go = Obj(name, prefabs);
-            go.AddComponent<MeshRenderer>();
             go.AddComponent<BoxCollider>();
             var obj = go.AddComponent<T>();
             obj.spriteObject = go.AddComponent<tk2dSprite>();
             obj.uiItem = go.AddComponent<tk2dUIItem>();
             if (obj is BaseMapObject map)
-                map.workPoints = Enumerable.Range(0, workPoints).Select(i => new WorkPoint { visualPoint = Obj("WorkPoint" + i, go.transform).transform }).ToList();
-            for (int i = 0; i < workPoints; i++)
-                go.transform.Find("WorkPoint" + i).localPosition = new Vector3(-40f + 80f * i / Math.Max(1, workPoints - 1), -30f, 0f);
+                map.workPoints = Enumerable.Range(0, workPoints).Select(i =>
+                {
+                    Transform point = Obj("WorkPoint" + i, go.transform).transform;
+                    point.localPosition = new Vector3(-40f + 80f * i / Math.Max(1, workPoints - 1), -30f, 0f);
+                    return new WorkPoint { visualPoint = point };
+                }).ToList();
             return obj;
         }
 
         static GameObject Unit<T>(string name) where T : Unit
         {
             GameObject go = Obj(name, prefabs);
-            go.AddComponent<MeshRenderer>();
             go.AddComponent<BoxCollider>();
             var unit = go.AddComponent<T>();
             unit.spriteObject = go.AddComponent<tk2dSprite>();

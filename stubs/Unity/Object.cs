@@ -130,13 +130,7 @@ namespace UnityEngine
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.DeclaringType.Namespace == "UnityEngine" && f.DeclaringType.Assembly == typeof(Object).Assembly && f.IsAssembly) continue;
-                    object v = f.GetValue(comp);
-                    if (v is Object o)
-                    {
-                        if (map.TryGetValue(o, out Object m)) f.SetValue(comp, m);
-                    }
-                    else if (v is Array || v is IList && v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(List<>) || IsPlain(v))
-                        f.SetValue(comp, CopyValue(v, map, new Dictionary<object, object>(ReferenceEqualityComparer.Instance)));
+                    f.SetValue(comp, CopyValue(f.GetValue(comp), map, new Dictionary<object, object>(ReferenceEqualityComparer.Instance)));
                 }
             }
         }

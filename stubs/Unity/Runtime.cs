@@ -124,7 +124,8 @@ namespace UnityEngine
         static void Triggers2D()
         {
             var live = LiveBehaviours().OfType<Collider2D>().Where(c => c.enabled && c.gameObject.activeInHierarchy).ToList();
-            contacts2D.RemoveWhere(p => !live.Contains(p.Key) || !live.Contains(p.Value) || !p.Key.Overlaps(p.Value));
+            var liveSet = new HashSet<Collider2D>(live);
+            contacts2D.RemoveWhere(p => !liveSet.Contains(p.Key) || !liveSet.Contains(p.Value) || !p.Key.Overlaps(p.Value));
             for (int i = 0; i < live.Count; i++)
                 for (int j = i + 1; j < live.Count; j++)
                     if (live[i].gameObject != live[j].gameObject && live[i].Overlaps(live[j]) && contacts2D.Add(new KeyValuePair<Collider2D, Collider2D>(live[i], live[j])))
@@ -140,7 +141,7 @@ namespace UnityEngine
         /// starts / stops touching another one of an active object (one's position inside the other's box).
         static void Triggers3D()
         {
-            var live = AllObjects.Where(go => !go.destroyed && go.activeInHierarchy).SelectMany(go => go.components.OfType<Collider>()).Where(c => c.enabled).ToList();
+            var live = new HashSet<Collider>(AllObjects.Where(go => !go.destroyed && go.activeInHierarchy).SelectMany(go => go.components.OfType<Collider>()).Where(c => c.enabled));
             var receivers = live.Where(c => c.gameObject.components.Any(b => b is Behaviour && (FindMethod(b.GetType(), "OnTriggerEnter", 1) != null || FindMethod(b.GetType(), "OnTriggerExit", 1) != null))).ToList();
             Func<Collider, Collider, bool> touch = (a, b) => a.Contains(b.transform.position) || b.Contains(a.transform.position);
             foreach (var pair in contacts3D.ToList())
