@@ -154,15 +154,7 @@ namespace Host
                 if (source.isPlaying && source.clip != null) states.Add("plays " + source.clip.name + " volume " + source.volume.ToString("0.##", CultureInfo.InvariantCulture));
             if (go.GetComponent<tk2dUIItem>() != null) states.Add("button");
             if (states.Count > 0) sb.AppendLine(go.transform.GetPath() + ": " + string.Join(", ", states));
-            foreach (Transform child in go.transform.children()) Describe(child.gameObject, sb);
-        }
-    }
-
-    static class TransformExtensions
-    {
-        public static IEnumerable<Transform> children(this Transform t)
-        {
-            for (int i = 0; i < t.childCount; i++) yield return t.GetChild(i);
+            foreach (Transform child in go.transform) Describe(child.gameObject, sb);
         }
     }
 }

@@ -36,6 +36,14 @@ namespace Host
             return item;
         }
 
+        /// A sprite showing the named picture.
+        public static tk2dSprite Sprite(string name, Transform parent, string sprite, bool active = true)
+        {
+            var s = Make<tk2dSprite>(name, parent, active);
+            s.SetSprite((tk2dSpriteCollectionData)null, sprite);
+            return s;
+        }
+
         public static tk2dTextMesh Text(string name, Transform parent, string text = "")
         {
             var mesh = Make<tk2dTextMesh>(name, parent);

@@ -12,12 +12,6 @@ namespace Host
         /// Prefabs of the buildings, farms, trees and landmarks of the level scene.
         static void BuildingPrefabs(ObjectsManager objects)
         {
-            tk2dSprite Sprite(string name, Transform parent, string sprite, bool active = true)
-            {
-                var s = Make<tk2dSprite>(name, parent, active);
-                s.SetSprite((tk2dSpriteCollectionData)null, sprite);
-                return s;
-            }
             // Upgradeable buildings show whether the next tier can be paid; houses show a head per unit at home.
             void Upgradeable(IEnumerable<GameObject> tiers)
             {

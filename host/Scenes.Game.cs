@@ -36,10 +36,8 @@ namespace Host
             Effects(Make<EffectManager>("EffectManager", managers));
 
             var queue = Make<ActionsQueueManager>("ActionsQueueManager", managers);
-            queue.prefab_checkmark = Make<tk2dSprite>("Checkmark", prefabs).gameObject;
-            queue.prefab_checkmark.GetComponent<tk2dSprite>().SetSprite((tk2dSpriteCollectionData)null, "checkmark");
-            queue.prefab_circle = Make<tk2dSprite>("Circle", prefabs).gameObject;
-            queue.prefab_circle.GetComponent<tk2dSprite>().SetSprite((tk2dSpriteCollectionData)null, "circle");
+            queue.prefab_checkmark = Sprite("Checkmark", prefabs, "checkmark").gameObject;
+            queue.prefab_circle = Sprite("Circle", prefabs, "circle").gameObject;
 
             var toast = Make<GameAchievementPanel>("GameAchievementPanel", managers);
             toast.trophieIcon = Make<AchievementElement>("Trophy", toast.transform);
@@ -206,7 +204,7 @@ namespace Host
                 Button("Continue", group.transform, finish, "OnButtonContinue_Click");
                 Button("Restart", group.transform, finish, "OnButtonRestart_Click");
             }
-            finish.stars = Enumerable.Range(1, 3).Select(i => Star("Star" + i, finish.transform, false)).ToArray();
+            finish.stars = Enumerable.Range(1, 3).Select(i => Sprite("Star" + i, finish.transform, "star", false).gameObject).ToArray();
             finish.trophiesGroup = Obj("Trophies", finish.transform);
             finish.trophies = Enumerable.Range(1, 3).Select(i => Make<AchievementElement>("Trophy" + i, finish.trophiesGroup.transform)).ToArray();
             foreach (AchievementElement trophy in finish.trophies) trophy.trophieSprite = trophy.gameObject.AddComponent<tk2dSprite>();
@@ -238,7 +236,7 @@ namespace Host
             Transform timerPanel = ui.Find("TimerPanel");
             var timer = timerPanel.gameObject.AddComponent<TimerPanel>();
             timer.levelNumber = Text("Level", timerPanel);
-            timer.stars = Enumerable.Range(1, 3).Select(i => Star("Star" + i, timerPanel, true)).ToArray();
+            timer.stars = Enumerable.Range(1, 3).Select(i => Sprite("Star" + i, timerPanel, "star").gameObject).ToArray();
             timer.starsAnims = timer.stars.Select(s => s.AddComponent<Animation>()).ToArray();
             timer.timeProgress = Make<tk2dUIProgressBar>("Progress", timerPanel);
             timer.hideEffect = Make<ParticleSystem>("HideEffect", timerPanel, false);
@@ -282,13 +280,6 @@ namespace Host
                 items.Add(item);
             }
             Set(panel, "boostItems", items);
-        }
-
-        static GameObject Star(string name, Transform parent, bool active)
-        {
-            var star = Make<tk2dSprite>(name, parent, active);
-            star.SetSprite((tk2dSpriteCollectionData)null, "star");
-            return star.gameObject;
         }
 
         /// A HUD panel whose legacy animation holds the named clips.

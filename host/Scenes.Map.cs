@@ -24,7 +24,7 @@ namespace Host
         static void Loader()
         {
             var loader = Make<Loader>("Loader");
-            Make<tk2dSprite>("Background", loader.transform).SetSprite((tk2dSpriteCollectionData)null, "loading_back");
+            Sprite("Background", loader.transform, "loading_back");
             Text("Label", loader.transform).gameObject.AddComponent<LocalizationItem>().stringId = "loading_txt_loading";
             loader.progress = Make<tk2dUIProgressBar>("ProgressBar", loader.transform);
             loader.progresRender = loader.progress.gameObject.AddComponent<MeshRenderer>();
@@ -71,9 +71,7 @@ namespace Host
             Set(map, "rateUsPanel", rateUs);
             Make<LinkManager>("Links", map.transform);
 
-            var select = Make<tk2dSprite>("SelectEffect", map.transform);
-            select.SetSprite((tk2dSpriteCollectionData)null, "select_effect");
-            map.selectEffect = select.gameObject;
+            map.selectEffect = Sprite("SelectEffect", map.transform, "select_effect").gameObject;
             var atlas = Make<tk2dSpriteCollectionData>("MapButtonsAtlas", map.transform);
             Transform levels = Obj("Levels", map.transform).transform;
             for (int n = first; n <= last; n++)

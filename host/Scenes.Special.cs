@@ -13,12 +13,7 @@ namespace Host
         /// Prefabs of the special objects and enemies of the level scene.
         static void SpecialPrefabs(ObjectsManager objects)
         {
-            GameObject Art(string name, Transform parent, string sprite, bool active = true)
-            {
-                var s = Make<tk2dSprite>(name, parent, active);
-                s.SetSprite((tk2dSpriteCollectionData)null, sprite);
-                return s.gameObject;
-            }
+            GameObject Art(string name, Transform parent, string sprite, bool active = true) { return Sprite(name, parent, sprite, active).gameObject; }
             T Special<T>(string name, string sprite, int workPoints = 1) where T : BaseObject
             {
                 T obj = MapObject<T>(name, workPoints);

@@ -47,9 +47,7 @@ namespace Host
             }
             Transform Arrow(Transform parent)
             {
-                var arrow = Make<tk2dSprite>("Arrow", parent);
-                arrow.SetSprite((tk2dSpriteCollectionData)null, "tutorial_arrow");
-                return arrow.transform;
+                return Sprite("Arrow", parent, "tutorial_arrow").transform;
             }
 
             var t02 = Tutorial(2, typeof(TutorialImplementation02),

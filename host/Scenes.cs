@@ -58,9 +58,7 @@ namespace Host
         {
             var manager = Make<wqWindowManager>("WindowManager", parent);
             Set(manager, "windows", windows);
-            manager.shadow = Obj("Shadow", manager.transform, false);
-            manager.shadow.AddComponent<tk2dSprite>().SetSprite((tk2dSpriteCollectionData)null, "shadow");
-            Set(manager.shadow.GetComponent<tk2dSprite>(), "_color", new Color(0, 0, 0, 0));
+            manager.shadow = Set(Sprite("Shadow", manager.transform, "shadow", false), "_color", new Color(0, 0, 0, 0)).gameObject;
             Make<wqSingleWindowManager>("SingleWindowManager", parent).wndManager = manager;
             return manager;
         }
@@ -131,8 +129,7 @@ namespace Host
                 label.gameObject.AddComponent<tk2dUIItem>().sendMessageTarget = players.gameObject;
                 label.GetComponent<tk2dUIItem>().SendMessageOnClickMethodName = "OnPlayerElement_Clicked";
                 players.playersElements.Add(label);
-                players.elementsBorders.Add(Make<tk2dSprite>("Border", label.transform).gameObject);
-                players.elementsBorders[i - 1].GetComponent<tk2dSprite>().SetSprite((tk2dSpriteCollectionData)null, "border");
+                players.elementsBorders.Add(Sprite("Border", label.transform, "border").gameObject);
             }
             Set(players, "buttonNew", Button("Create", players.transform, players, "OnButtonCreate_Clicked").gameObject.AddComponent<tk2dSpriteButton>());
             Set(players, "buttonDelete", Button("Delete", players.transform, players, "OnButtonDelete_Clicked").gameObject.AddComponent<tk2dSpriteButton>());
