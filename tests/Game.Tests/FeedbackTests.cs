@@ -239,6 +239,20 @@ namespace Game.Tests
             Assert.Contains(Runtime.Objects, o => o.activeInHierarchy && o.name.StartsWith("NoResourcesPanel"));
         }
 
+        [Fact]
+        public void NoWell_ShownUntilTheBrokenWaterColumnIsRestored()
+        {
+            PlayLevel(20, false);                                              // the level's only water column starts broken
+            Run("click farm_corn_dry");
+            Assert.Equal("No well!", TextOf("NoWellPanel"));
+            Assert.Empty(ActionsQueueManager.I.actionsQueue.Concat(ActionsQueueManager.I.actionsInProgress));
+            Run("click water_column_1_destroyed", "wait 8");
+            Assert.Equal("water_column_1", Find<tk2dSprite>("WaterColumn(Clone)").SpriteName);
+            Run("click farm_corn_dry", "wait 10");
+            Assert.Null(GameHost.FindActive("NoWellPanel"));
+            Assert.Equal(FarmState.ProductionInProgress, One<Farm>().farmState);    // the fireman brought water
+        }
+
         // ---- Job 5: effects --------------------------------------------------------------------------------------
 
         [Fact]

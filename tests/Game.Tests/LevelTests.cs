@@ -32,6 +32,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void EveryLevel_LoadsWithItsStartTextAndGoals()
+        {
+            for (int level = 1; level <= 59; level++)
+            {
+                PlayLevel(level, false, pressStart: false);
+                Assert.Equal("Level " + level + ": goals", TextOf("StartPanel/Title"));
+                Assert.DoesNotContain("start_txt", TextOf("StartPanel/Description"));
+                int goals = TaskManager.I.taskType.Count(t => t != 0);
+                Assert.InRange(goals, 1, 6);
+                Assert.DoesNotContain("goal_txt", TextOf("StartPanel/Goal" + goals + "/Text"));
+                Assert.Contains(ObjectsManager.I.housesList, h => h != null);
+                if (level != 55) continue;                                     // the decorations: a modern statue, animated ones, world 5's
+                Assert.Equal(2, Object.FindObjectsOfType<G.Environment.AnimatedEnvObject>().Length);
+                Assert.NotNull(GameHost.FindActive("StatueModern"));
+                Assert.NotNull(GameHost.FindActive("world5_tree01"));
+            }
+        }
+
+        [Fact]
         public void Intro_ShowsTheGoalsThenStartsTheClock()
         {
             PlayLevel(1, pressStart: false);
