@@ -88,7 +88,7 @@ namespace Host
                 var effect = Make<EffectResource>(name, prefabs);
                 effect.particleSystems = new[] { effect.gameObject.AddComponent<ParticleSystem>() };
                 effect.icon = Make<GameIconView>("Icon", effect.transform);
-                effect.icon.iconSprite = effect.icon.gameObject.AddComponent<tk2dSprite>();
+                effect.icon.iconSprite = effect.icon.GetComponent<tk2dSprite>();
                 effect.value = Text("Value", effect.transform);
                 return effect.gameObject;
             }
@@ -257,7 +257,7 @@ namespace Host
             panels.noResourcesPanels = Enumerable.Range(1, 4).Select(n =>
             {
                 var panel = Make<NoResourcesPanel>("NoResourcesPanel" + n, panels.panelsContainer.transform);
-                panel.icon = Enumerable.Range(1, n).Select(i => { var icon = Make<GameIconView>("Icon" + i, panel.transform); icon.iconSprite = icon.gameObject.AddComponent<tk2dSprite>(); return icon; }).ToArray();
+                panel.icon = Enumerable.Range(1, n).Select(i => { var icon = Make<GameIconView>("Icon" + i, panel.transform); icon.iconSprite = icon.GetComponent<tk2dSprite>(); return icon; }).ToArray();
                 panel.textValue = Enumerable.Range(1, n).Select(i => Text("Value" + i, panel.icon[i - 1].transform)).ToArray();
                 return panel;
             }).ToArray();
