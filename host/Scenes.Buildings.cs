@@ -45,7 +45,6 @@ namespace Host
                 foreach (GameObject go in production[k])
                 {
                     var building = go.GetComponent<ProductionBuilding>();
-                    building.product = null;
                     building.product_type = (ResourceType)k;
                     building.m_HumoristIcon = Sprite("HumoristIcon", go.transform, "ico_head_humorist").gameObject;
                     building.m_ActiveHumoristIcon = Sprite("ActiveHumoristIcon", go.transform, "humorist_active", false).gameObject;

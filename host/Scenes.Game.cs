@@ -161,8 +161,6 @@ namespace Host
             objects.prefabs_sawmills = Tiers<ProductionBuilding>("Sawmill");
             objects.prefabs_quarries = Tiers<ProductionBuilding>("Quarry");
             objects.prefabs_mines = Tiers<ProductionBuilding>("Mine");
-            foreach (var building in new[] { objects.prefabs_mills, objects.prefabs_sawmills, objects.prefabs_quarries, objects.prefabs_mines }.SelectMany(l => l))
-                building.GetComponent<ProductionBuilding>().product = MapObject<Obstacle>("Product").gameObject.GetComponent<Obstacle>();
             objects.prefab_obstacle = MapObject<Obstacle>("Obstacle").gameObject;
             var area = MapObject<BuildingArea>("BuildingArea");
             area.icon = Make<tk2dSprite>("Icon", area.transform);
