@@ -177,6 +177,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ExtraLevels_FirstTripFromAnySelectedLevelEndsOnMetaMapExtraAndSavesComics10()
+        {
+            OnMap(11);
+            Run("click Level10", "click ExtraLevels");
+            Go("Comics10");
+            Assert.Contains("\"comicsShowed\":[1,0,0,0,0,0,0,0,0,1,", PlayerPrefs.GetString("Player.Profile.Bob"));
+            Run("wait 1", "click Next", "wait 1", "click Next", "wait 1", "click Next");
+            Go("MetaMapExtra");
+        }
+
+        [Fact]
         public void RateUs_LaterMovesThePromptFiveLevelsOnRateOpensTheAddressAndStops()
         {
             OnMap(5);

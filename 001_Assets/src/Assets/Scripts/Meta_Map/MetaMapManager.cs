@@ -312,7 +312,9 @@ namespace TimeManagerEngine
 					if (Player.I.comicsShowed[9] == 0)
 					{
 						Player.I.NextScene = "Comics10";
+						Player.I.CurrentLevel = GameLogicManager.EXTRA_LEVEL_INDEX;
 						Player.I.comicsShowed[9] = 1;
+						Player.I.Save();
 					}
 					else
 					{
