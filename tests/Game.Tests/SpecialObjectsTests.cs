@@ -88,11 +88,13 @@ namespace Game.Tests
             PlayLevel(8);
             var fern = Object.FindObjectsOfType<Obstacle>().Single(o => o.IsFern);
             Run("click garden_bed_1#2");
-            Assert.Contains("No way!", Screen());
+            Assert.DoesNotContain("No way!", Screen());
+            Run("wait 3");
+            Assert.Contains("Worker(Clone)/Model: anim idle at 110,0", Screen());
             Run("click ObjectsManager/Obstacle(Clone)", "wait 1");
             Assert.True(fern.IsOpened);
             Assert.NotNull(fern);
-            Run("click garden_bed_1", "click garden_bed_1#2");
+            Run("click garden_bed_1");
             Until(() => Object.FindObjectsOfType<GardenTree>().All(t => t.state == GardenTree.State.sprout));
             Run("wait 2", "click garden_sprout", "click garden_sprout#2", "wait 1.5");
             var column = Object.FindObjectsOfType<WaterColumn>().Single(w => w.IsWaterColumn);

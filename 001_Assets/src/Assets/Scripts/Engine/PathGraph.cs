@@ -4,7 +4,7 @@ using UnityEngine;
 namespace TimeManagerEngine
 {
 	// Граф путей уровня: точки (path_points) и связи между ними (path_joints).
-	// Кратчайший путь (Дейкстра по расстоянию) обходит точки с препятствиями;
+	// Кратчайший путь (Дейкстра по расстоянию) обходит точки с препятствиями, кроме закрытого папоротника (его открывают в пути);
 	// пара активированных порталов (и пара починенных канатных дорог) соединяет свои точки без расстояния.
 	public class PathGraph : wqLocalSingletonBehaviour<PathGraph>
 	{
@@ -68,7 +68,7 @@ namespace TimeManagerEngine
 
 				foreach (KeyValuePair<PathPoint, float> next in GetNeighbours(cur.point))
 				{
-					if (next.Key != to && !ignoreObstacles && next.Key.IsObstaclePoint)
+					if (next.Key != to && !ignoreObstacles && next.Key.PointObjects.Exists(o => o.IsObstacle && !o.IsFern))
 						continue;
 
 					float distance = cur.distance + next.Value;
