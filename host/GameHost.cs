@@ -62,7 +62,8 @@ namespace Host
                 case "click":
                     tk2dUIItem item = FindActive(arg)?.GetComponent<tk2dUIItem>();
                     if (item == null) return "no button " + arg;
-                    string result = item.SimulateClick() ? "" : arg + " is disabled";
+                    string cover = CoveredBy(item.gameObject);
+                    string result = cover != null ? arg + " is behind " + cover : item.SimulateClick() ? "" : arg + " is disabled";
                     Runtime.Run(SettleSeconds);
                     return result;
                 case "type":
@@ -107,6 +108,18 @@ namespace Host
             return Runtime.Objects.Where(o => o.activeInHierarchy)
                 .Where(o => o.name == name || ("/" + o.transform.GetPath() + "/").EndsWith("/" + name + "/") || o.GetComponent<tk2dBaseSprite>()?.SpriteName == name)
                 .Skip(index).FirstOrDefault();
+        }
+
+        /// What takes a click meant for the object, as in the scenes: the window shadow (just behind the shown windows)
+        /// covers all but the windows, and the level's UI blocker covers the map (all but the UI and the tutorial).
+        static string CoveredBy(GameObject go)
+        {
+            if (go.GetComponentInParent<wqWindow>() == null && UnityEngine.Object.FindObjectsOfType<wqWindowManager>().Any(m => m.shadow != null && m.shadow.activeInHierarchy))
+                return "the windows' shadow";
+            var blocker = UnityEngine.Object.FindObjectOfType<GameGUIManager>() is GameGUIManager gui ? (GameObject)SceneKit.Get(gui, "uiBlocker") : null;
+            if (blocker != null && blocker.activeInHierarchy && go.transform.root != blocker.transform.root && go.GetComponentInParent<TutorialImplementation>() == null)
+                return "the UI blocker";
+            return null;
         }
 
         public static T Find<T>(string name) where T : Component

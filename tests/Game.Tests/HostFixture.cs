@@ -23,9 +23,9 @@ namespace Game.Tests
             started = true;
         }
 
-        /// Plays the level with the profile Bob (made on the first call): its scene loaded, and unless told
+        /// Plays the level with the profile Bob (made on the first call), tutorials off unless asked: its scene loaded, and unless told
         /// otherwise StartPanel and StartMessage passed so that the clock runs.
-        protected void PlayLevel(int level, bool tutorials = true, Mode mode = Mode.Standart, bool pressStart = true)
+        protected void PlayLevel(int level, bool tutorials = false, Mode mode = Mode.Standart, bool pressStart = true)
         {
             if (!started) StartWith("Bob");
             Player.I.TutorialEnabled = tutorials;
@@ -58,6 +58,7 @@ namespace Game.Tests
                 if (GameHost.FindActive("NewPlayerPanel") == null) Run("click Profiles", "click Create");
                 Run("type NameInput " + name, "click NewPlayerPanel/Ok");
             }
+            if (GameHost.FindActive("PlayersPanel") != null) Run("click PlayersPanel/Ok");
             Run("wait 1");
         }
 

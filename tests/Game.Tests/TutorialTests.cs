@@ -52,7 +52,7 @@ namespace Game.Tests
         [InlineData(18, "click Step1/Ok|click HiddenButton|click Step3/Ok", "Step1 Step2 Step3 -")]
         public void EachTutorial_RunsOnItsLevelStepByStep_AndEnds(int level, string commands, string steps)
         {
-            PlayLevel(level);
+            PlayLevel(level, true);
             Assert.Equal("Tutorial" + level.ToString("00") + "(Clone)", Tutorial.name);
             Assert.NotNull(GameHost.FindActive("TutorialSwitch"));
             Assert.Equal(steps, string.Join(" ", Steps(commands.Split('|'))));
@@ -63,7 +63,7 @@ namespace Game.Tests
         [Fact]
         public void Tutorial02_WaitsForTheBridge_AndAMistakeOnTheWayChangesNothing()
         {
-            PlayLevel(2);
+            PlayLevel(2, true);
             Assert.True(Blocked);
             Run("click Step1/Ok", "click market_hall", "click Step2/Ok");   // the hall is out of reach yet
             Assert.Equal("-", Shown);
@@ -76,9 +76,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Click_TheBlockerKeepsItOffTheMapAndTheShadowOffAllButTheWindows()
+        {
+            PlayLevel(2, true);
+            Assert.Equal("obst_swamp01 is behind the UI blocker", Run("click obst_swamp01"));
+            Assert.Empty(ActionsQueueManager.I.actionsQueue);
+            Run("click Step1/Ok", "click Pause");
+            Assert.Equal("TutorialSwitch is behind the windows' shadow", Run("click TutorialSwitch"));
+            Assert.Null(GameHost.FindActive("ConfirmPanel"));
+        }
+
+        [Fact]
         public void Tutorial04_FreezesTimeOnceTheWorkerIsOut_AndTheDequeuedOrderIsRefunded()
         {
-            PlayLevel(4);
+            PlayLevel(4, true);
             Run("click Step1/Hand", "wait 1");
             Assert.Equal(0f, AppTimer.I.gameTimeScale);
             var before = new ResourcesAmount(Player.I.ResourcesHave);
@@ -94,7 +105,7 @@ namespace Game.Tests
         [Fact]
         public void HiddenButton_OnlyItsObjectMovesTheStepOn_AClickElsewhereChangesNothing()
         {
-            PlayLevel(18);
+            PlayLevel(18, true);
             Run("click Step1/Ok", "click Step2/Ok", "click res_food", "wait 3");
             Assert.Equal("Step2", Shown);
             Assert.True(Blocked);
@@ -107,17 +118,17 @@ namespace Game.Tests
         [Fact]
         public void Tutorial16_TheGremlinTipComesAfterTheCurrentStep_AndEasyModeDropsTheClickStep()
         {
-            PlayLevel(16);
+            PlayLevel(16, true);
             Assert.False(Blocked);
             Assert.Equal("Step1 Step2 - Step3 Step4 -", string.Join(" ", Steps("click Step1/Ok", "click Step2/Ok", "click obst_stone01", "wait 6", "click Step3/Ok", "click Step4/Ok")));
-            PlayLevel(16, mode: Mode.Easy);
+            PlayLevel(16, true, Mode.Easy);
             Assert.Equal("Step1 - Step3 Step4 -", string.Join(" ", Steps("click Step1/Ok", "click obst_stone01", "wait 6", "click Step3/Ok", "click Step4/Ok")));
         }
 
         [Fact]
         public void Switch_OffHidesTheTutorialForGood_OnRestartsTheLevelWithIt()
         {
-            PlayLevel(2);
+            PlayLevel(2, true);
             Run("click Step1/Ok", "click TutorialSwitch");
             Assert.Equal("Switch the tutorial off?", TextOf("ConfirmPanel/Body"));
             Run("click ConfirmPanel/Yes");
@@ -138,7 +149,7 @@ namespace Game.Tests
         [Fact]
         public void Switch_OffBeforeTheGremlinComes_TheGremlinBringsNoTipAndNoBlocker()
         {
-            PlayLevel(16);
+            PlayLevel(16, true);
             Run("click TutorialSwitch", "click ConfirmPanel/Yes", "click obst_stone01", "wait 6");
             Assert.NotEmpty(Object.FindObjectsOfType<Gremlin>());
             Assert.Equal("-", Shown);
@@ -149,7 +160,7 @@ namespace Game.Tests
         [Fact]
         public void Switch_OffWhileTutorial04HoldsTheTime_LetsTheTimeRunAgain()
         {
-            PlayLevel(4);
+            PlayLevel(4, true);
             Run("click Step1/Hand", "wait 1", "click TutorialSwitch", "click ConfirmPanel/Yes");
             Assert.Equal("-", Shown);
             Assert.Equal(1f, AppTimer.I.gameTimeScale);
@@ -169,7 +180,7 @@ namespace Game.Tests
         [Fact]
         public void NoTutorial_OnALevelWithoutOne_OrWhenTheProfileHasThemOff()
         {
-            PlayLevel(1);
+            PlayLevel(1, true);
             Assert.Null(Tutorial);
             Assert.Null(GameHost.FindActive("TutorialSwitch"));
             PlayLevel(12, tutorials: false);
