@@ -49,6 +49,10 @@ namespace Host
             background.size = new Vector3(100000f, 100000f, 1f);
             background.transform.position = new Vector3(0, 0, 1000f);
 
+            var back = Make<Background>("Background");
+            back.backSprite = back.gameObject.AddComponent<tk2dSprite>();
+            for (int i = 1; i <= 4; i++) Set(back, "m_ParticlesPack0" + i, Sprite("ParticlesPack0" + i, back.transform, "particles_world_" + i, false).gameObject);
+
             var camera = Make<Camera>("MainCamera");
             var handler = camera.gameObject.AddComponent<GnomesGarden.Utils.CameraHandler>();
             Set(handler, "mainCamera", camera);
