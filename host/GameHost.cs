@@ -89,13 +89,37 @@ namespace Host
                     Input.KeysDown.Clear();
                     Runtime.Run(SettleSeconds);
                     return "";
+                case "drag":
+                    string[] d = arg.Split(' ');
+                    if (d.Length != 2 || !float.TryParse(d[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float dx) || !float.TryParse(d[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float dy)) return "drag DX DY";
+                    Input.mousePosition = Vector3.zero;   // the stand-in's screen middle
+                    Input.MouseDown = true;
+                    Runtime.Step();
+                    Input.MouseDown = false;
+                    Input.MouseHeld = true;
+                    Input.mousePosition = new Vector3(dx, dy, 0f);
+                    Runtime.Step();
+                    Input.MouseHeld = false;
+                    Runtime.Run(SettleSeconds);
+                    return "";
+                case "wheel":
+                    if (!int.TryParse(arg, out int notches)) return "wheel N";
+                    Input.mousePosition = Vector3.zero;
+                    for (int i = 0; i < Math.Abs(notches); i++)
+                    {
+                        Input.ScrollWheel = Math.Sign(notches);
+                        Runtime.Step();
+                    }
+                    Input.ScrollWheel = 0f;
+                    Runtime.Run(SettleSeconds);
+                    return "";
                 case "screen":
                     return Screen();
                 case "quit":
                     Runtime.QuitRequested = true;
                     return "";
                 default:
-                    return "commands: click NAME, type NAME TEXT, wait SECONDS, key KEYCODE, screen, quit";
+                    return "commands: click NAME, type NAME TEXT, wait SECONDS, key KEYCODE, drag DX DY, wheel N, screen, quit";
             }
         }
 
@@ -135,6 +159,8 @@ namespace Host
             sb.AppendLine("scene: " + Application.loadedLevelName);
             var windows = Runtime.Objects.Where(o => o.activeInHierarchy && o.GetComponent<wqWindow>() != null).Select(o => o.name);
             sb.AppendLine("windows: " + string.Join(", ", windows));
+            var camera = UnityEngine.Object.FindObjectOfType<tk2dCamera>();
+            if (camera != null) sb.AppendLine("camera: zoom " + camera.ZoomFactor.ToString("0.##", CultureInfo.InvariantCulture) + " at " + (int)Math.Round(camera.transform.position.x) + "," + (int)Math.Round(camera.transform.position.y));
             foreach (GameObject root in Runtime.Roots.ToList()) Describe(root, sb);
             return sb.ToString().TrimEnd();
         }
