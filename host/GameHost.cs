@@ -62,7 +62,8 @@ namespace Host
                 case "click":
                     tk2dUIItem item = FindActive(arg)?.GetComponent<tk2dUIItem>();
                     if (item == null) return "no button " + arg;
-                    string result = item.SimulateClick() ? "" : arg + " is disabled";
+                    string cover = CoveredBy(item.gameObject);
+                    string result = cover != null ? arg + " is behind " + cover : item.SimulateClick() ? "" : arg + " is disabled";
                     Runtime.Run(SettleSeconds);
                     return result;
                 case "type":
@@ -88,13 +89,37 @@ namespace Host
                     Input.KeysDown.Clear();
                     Runtime.Run(SettleSeconds);
                     return "";
+                case "drag":
+                    string[] d = arg.Split(' ');
+                    if (d.Length != 2 || !float.TryParse(d[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float dx) || !float.TryParse(d[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float dy)) return "drag DX DY";
+                    Input.mousePosition = Vector3.zero;   // the stand-in's screen middle
+                    Input.MouseDown = true;
+                    Runtime.Step();
+                    Input.MouseDown = false;
+                    Input.MouseHeld = true;
+                    Input.mousePosition = new Vector3(dx, dy, 0f);
+                    Runtime.Step();
+                    Input.MouseHeld = false;
+                    Runtime.Run(SettleSeconds);
+                    return "";
+                case "wheel":
+                    if (!int.TryParse(arg, out int notches)) return "wheel N";
+                    Input.mousePosition = Vector3.zero;
+                    for (int i = 0; i < Math.Abs(notches); i++)
+                    {
+                        Input.ScrollWheel = Math.Sign(notches);
+                        Runtime.Step();
+                    }
+                    Input.ScrollWheel = 0f;
+                    Runtime.Run(SettleSeconds);
+                    return "";
                 case "screen":
                     return Screen();
                 case "quit":
                     Runtime.QuitRequested = true;
                     return "";
                 default:
-                    return "commands: click NAME, type NAME TEXT, wait SECONDS, key KEYCODE, screen, quit";
+                    return "commands: click NAME, type NAME TEXT, wait SECONDS, key KEYCODE, drag DX DY, wheel N, screen, quit";
             }
         }
 
@@ -107,6 +132,18 @@ namespace Host
             return Runtime.Objects.Where(o => o.activeInHierarchy)
                 .Where(o => o.name == name || ("/" + o.transform.GetPath() + "/").EndsWith("/" + name + "/") || o.GetComponent<tk2dBaseSprite>()?.SpriteName == name)
                 .Skip(index).FirstOrDefault();
+        }
+
+        /// What takes a click meant for the object, as in the scenes: the window shadow (just behind the shown windows)
+        /// covers all but the windows, and the level's UI blocker covers the map (all but the UI and the tutorial).
+        static string CoveredBy(GameObject go)
+        {
+            if (go.GetComponentInParent<wqWindow>() == null && UnityEngine.Object.FindObjectsOfType<wqWindowManager>().Any(m => m.shadow != null && m.shadow.activeInHierarchy))
+                return "the windows' shadow";
+            var blocker = UnityEngine.Object.FindObjectOfType<GameGUIManager>() is GameGUIManager gui ? (GameObject)SceneKit.Get(gui, "uiBlocker") : null;
+            if (blocker != null && blocker.activeInHierarchy && go.transform.root != blocker.transform.root && go.GetComponentInParent<TutorialImplementation>() == null)
+                return "the UI blocker";
+            return null;
         }
 
         public static T Find<T>(string name) where T : Component
@@ -122,6 +159,8 @@ namespace Host
             sb.AppendLine("scene: " + Application.loadedLevelName);
             var windows = Runtime.Objects.Where(o => o.activeInHierarchy && o.GetComponent<wqWindow>() != null).Select(o => o.name);
             sb.AppendLine("windows: " + string.Join(", ", windows));
+            var camera = UnityEngine.Object.FindObjectOfType<tk2dCamera>();
+            if (camera != null) sb.AppendLine("camera: zoom " + camera.ZoomFactor.ToString("0.##", CultureInfo.InvariantCulture) + " at " + (int)Math.Round(camera.transform.position.x) + "," + (int)Math.Round(camera.transform.position.y));
             foreach (GameObject root in Runtime.Roots.ToList()) Describe(root, sb);
             return sb.ToString().TrimEnd();
         }

@@ -49,6 +49,10 @@ namespace Host
             background.size = new Vector3(100000f, 100000f, 1f);
             background.transform.position = new Vector3(0, 0, 1000f);
 
+            var back = Make<Background>("Background");
+            back.backSprite = back.gameObject.AddComponent<tk2dSprite>();
+            for (int i = 1; i <= 4; i++) Set(back, "m_ParticlesPack0" + i, Sprite("ParticlesPack0" + i, back.transform, "particles_world_" + i, false).gameObject);
+
             var camera = Make<Camera>("MainCamera");
             var handler = camera.gameObject.AddComponent<GnomesGarden.Utils.CameraHandler>();
             Set(handler, "mainCamera", camera);
@@ -88,7 +92,7 @@ namespace Host
                 var effect = Make<EffectResource>(name, prefabs);
                 effect.particleSystems = new[] { effect.gameObject.AddComponent<ParticleSystem>() };
                 effect.icon = Make<GameIconView>("Icon", effect.transform);
-                effect.icon.iconSprite = effect.icon.gameObject.AddComponent<tk2dSprite>();
+                effect.icon.iconSprite = effect.icon.GetComponent<tk2dSprite>();
                 effect.value = Text("Value", effect.transform);
                 return effect.gameObject;
             }
@@ -161,8 +165,6 @@ namespace Host
             objects.prefabs_sawmills = Tiers<ProductionBuilding>("Sawmill");
             objects.prefabs_quarries = Tiers<ProductionBuilding>("Quarry");
             objects.prefabs_mines = Tiers<ProductionBuilding>("Mine");
-            foreach (var building in new[] { objects.prefabs_mills, objects.prefabs_sawmills, objects.prefabs_quarries, objects.prefabs_mines }.SelectMany(l => l))
-                building.GetComponent<ProductionBuilding>().product = MapObject<Obstacle>("Product").gameObject.GetComponent<Obstacle>();
             objects.prefab_obstacle = MapObject<Obstacle>("Obstacle").gameObject;
             var area = MapObject<BuildingArea>("BuildingArea");
             area.icon = Make<tk2dSprite>("Icon", area.transform);
@@ -257,7 +259,7 @@ namespace Host
             panels.noResourcesPanels = Enumerable.Range(1, 4).Select(n =>
             {
                 var panel = Make<NoResourcesPanel>("NoResourcesPanel" + n, panels.panelsContainer.transform);
-                panel.icon = Enumerable.Range(1, n).Select(i => { var icon = Make<GameIconView>("Icon" + i, panel.transform); icon.iconSprite = icon.gameObject.AddComponent<tk2dSprite>(); return icon; }).ToArray();
+                panel.icon = Enumerable.Range(1, n).Select(i => { var icon = Make<GameIconView>("Icon" + i, panel.transform); icon.iconSprite = icon.GetComponent<tk2dSprite>(); return icon; }).ToArray();
                 panel.textValue = Enumerable.Range(1, n).Select(i => Text("Value" + i, panel.icon[i - 1].transform)).ToArray();
                 return panel;
             }).ToArray();
