@@ -166,10 +166,10 @@ public class tk2dUIItem : MonoBehaviour
     public event Action OnHoverOut;
     public event Action<tk2dUIItem> OnClickUIItem;
 
-    /// Simulates a press and release on the item; false when the item takes no clicks.
+    /// Simulates a press and release on the item; false when the item takes no clicks (a disabled collider is never hit).
     public bool SimulateClick()
     {
-        if (!enabled || !gameObject.activeInHierarchy) return false;
+        if (!enabled || !gameObject.activeInHierarchy || GetComponent<Collider>() is Collider hit && !hit.enabled) return false;
         Raise(OnDown, SendMessageOnDownMethodName);
         Raise(OnUp, SendMessageOnUpMethodName);
         Raise(OnClick, SendMessageOnClickMethodName);

@@ -41,6 +41,7 @@ namespace Game.Tests
             Run("click obst_bridge01_left_broken", "wait 6");
             Assert.NotNull(GameHost.FindActive("obst_bridge01_left"));
             Assert.False(GameHost.FindActive("obst_bridge01_left").GetComponent<Collider>().enabled);
+            Assert.Equal("obst_bridge01_left is disabled", Run("click obst_bridge01_left", "wait 6"));     // a mended bridge takes no click
             Assert.Equal(1, Goal(30));
             Assert.Equal(new[] { 14, 5 }, new[] { Stock.food, Stock.wood });
         }
