@@ -242,7 +242,7 @@ namespace Game.Tests
         [Fact]
         public void NoWell_ShownUntilTheBrokenWaterColumnIsRestored()
         {
-            PlayLevel(20, false);                                              // the level's only water column starts broken
+            PlayLevel(20);                                                     // the level's only water column starts broken
             Run("click farm_corn_dry");
             Assert.Equal("No well!", TextOf("NoWellPanel"));
             Assert.Empty(ActionsQueueManager.I.actionsQueue.Concat(ActionsQueueManager.I.actionsInProgress));

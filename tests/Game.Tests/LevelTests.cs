@@ -36,7 +36,7 @@ namespace Game.Tests
         {
             for (int level = 1; level <= 59; level++)
             {
-                PlayLevel(level, false, pressStart: false);
+                PlayLevel(level, pressStart: false);
                 Assert.Equal("Level " + level + ": goals", TextOf("StartPanel/Title"));
                 Assert.DoesNotContain("start_txt", TextOf("StartPanel/Description"));
                 int goals = TaskManager.I.taskType.Count(t => t != 0);
