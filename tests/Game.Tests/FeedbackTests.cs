@@ -28,7 +28,7 @@ namespace Game.Tests
         [Fact]
         public void BoostRules_CooldownFromTheStart_DurationThenCooldownAgain_FreezeOffInEasy()
         {
-            PlayLevel(7, false);
+            PlayLevel(7);
             Assert.Null(GameHost.FindActive("BoostsPanel/FreezeTime"));
             Assert.NotNull(GameHost.FindActive("BoostsPanel/MovementSpeed"));
             Assert.NotNull(GameHost.FindActive("BoostsPanel/WorkSpeed"));
@@ -63,7 +63,7 @@ namespace Game.Tests
         [Fact]
         public void Boosts_FreezeStopsTheTimer_SpeedDoublesThePace_WorkHalvesTheWorkTime()
         {
-            PlayLevel(13, false);
+            PlayLevel(13);
             Assert.InRange(Boost(BoostsManager.BoostType.FreezeTime).RemainingCooldownTime, 119f, 120f);
             Run("wait 120", "click FreezeTime");
             Assert.True(Boost(BoostsManager.BoostType.FreezeTime).isWorking);
@@ -74,7 +74,7 @@ namespace Game.Tests
             Assert.True(Find<tk2dUIProgressBar>("TimerPanel/Progress").Value < progress);
             Assert.Equal(1, Trophy(AchievementType.TimeMasters));
 
-            PlayLevel(7, false);
+            PlayLevel(7);
             Run("wait 40", "click MovementSpeed", "click WorkSpeed");
             Find<tk2dUIItem>("altar_broken").SimulateClick();
             Runtime.Run(0.1f);
@@ -93,7 +93,7 @@ namespace Game.Tests
         [Fact]
         public void Trophies_EarnedOnceWithAToast_ShownInFinishPanelAndAchievementsPanel_AndSaved()
         {
-            PlayLevel(1, false);
+            PlayLevel(1);
             Run("click res_food", "wait 6", "click obst_stone01");
             Until(() => Trophy(AchievementType.Sinker) == 1);
             Run("wait 0.1");
@@ -127,7 +127,7 @@ namespace Game.Tests
         [Fact]
         public void TrophyRules_HiddenObjectMovableObstacleStarsLastLevelsAndAll()
         {
-            PlayLevel(13, false);
+            PlayLevel(13);
             int[] counted = { 15, 18, 19, 20, 21, 22, 25 };                   // Lifeguard, FathersDaughter, Expert01-03, AllTrophies, MovableObst
             for (int i = 0; i < 31; i++) Player.I.achievements[i] = counted.Contains(i) ? 0 : 1;   // 24 earned before
             Run("click hidden_object_02", "click zuzu", "wait 4");
@@ -152,7 +152,7 @@ namespace Game.Tests
         [Fact]
         public void TrophyRules_EachGoalTrophyWhenItsGoalIsMet()
         {
-            PlayLevel(13, false);
+            PlayLevel(13);
             var goals = new (TaskType task, int level, AchievementType trophy)[]
             {
                 (TaskType.build_sawmill01, 13, AchievementType.Architect), (TaskType.grade_lighthouse, 13, AchievementType.Lighthouse),
@@ -185,7 +185,7 @@ namespace Game.Tests
         [Fact]
         public void Hints_PanelsNearTheObject_PathHighlight_WorkCountdown_UpgradeIcon_PeriodicHighlight()
         {
-            PlayLevel(1, false);
+            PlayLevel(1);
             Obstacle wood = Object.FindObjectsOfType<Obstacle>().Single(o => o.ObjectType == ObjectType.Obst_Wood01);
             Run("click res_wood");                                             // behind the wood obstacle
             Transform panel = GameHost.FindActive("NoWayPanel").transform;
@@ -206,7 +206,7 @@ namespace Game.Tests
             Assert.Matches("00:0[1-9]", TextOf("WorkPanel(Clone)/Timer"));    // the work countdown over the stone
             Until(() => GameHost.FindActive("WorkPanel(Clone)") == null, 10f);
 
-            PlayLevel(13, false);
+            PlayLevel(13);
             Assert.Equal("building_not_enough_resources_to_upgrade", Find<tk2dSprite>("House01(Clone)/UpgradeIcon").SpriteName);
             Player.I.AddResources(new ResourcesAmount { food = 50, wood = 50, stone = 50, gem = 50 }, null);
             Assert.Equal("building_enough_resources_to_upgrade", Find<tk2dSprite>("House01(Clone)/UpgradeIcon").SpriteName);
@@ -215,7 +215,7 @@ namespace Game.Tests
         [Fact]
         public void Hints_NoWellSheepfoldAndNotEnoughResourcesPanels_AndTheHallInfoPanel()
         {
-            PlayLevel(10, false);
+            PlayLevel(10);
             Run("click Sheep(Clone)");
             Assert.Equal("Restore the sheepfold!", TextOf("SheepfoldPanel"));
             Run("wait 2");
@@ -225,7 +225,7 @@ namespace Game.Tests
             Run("click Sheep(Clone)");
             Assert.Null(GameHost.FindActive("TradePanel"));
 
-            PlayLevel(8, false);
+            PlayLevel(8);
             Run("click garden_bed_1", "wait 12");
             foreach (WaterColumn column in Object.FindObjectsOfType<WaterColumn>()) column.isDestroyed = true;
             Run("click garden_sprout");
@@ -258,7 +258,7 @@ namespace Game.Tests
         [Fact]
         public void Effects_MadeWhenAskedRemovedWhenDone_TheFinishWaitsForTheFireworks()
         {
-            PlayLevel(1, false);
+            PlayLevel(1);
             Run("click res_food", "wait 6", "click obst_stone01");
             Until(() => GameHost.FindActive("EffectStoneDestruction(Clone)") != null);      // the pick's strikes
             Until(() => Trophy(AchievementType.Sinker) == 1);
