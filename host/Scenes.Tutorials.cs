@@ -124,9 +124,8 @@ namespace Host
             Set(t11, "targetObstaclesPositions", new List<Vector3> { new Vector3(-50f, 0f, 0f) }); // a sleepyhead stands on its path point
 
             var t12 = Tutorial(12, typeof(TutorialImplementation12),
-                "Clear the stone to open the road to the south.",
-                "Click the gremlin: a fireman chases it and it drops what it stole.");
-            Transform tip = Text("Tip", Step(t12, 1), "A gremlin! It steals your resources.").transform;
+                "Clear the stone to open the road to the south.");
+            Transform tip = Text("Tip", Step(t12, 1), "A gremlin! It steals your resources. Click it: a fireman chases it and it drops what it stole.").transform;
             Button("Ok", tip, t12, "OnTip_clicked").transform.localPosition = new Vector3(350f, 250f, 0f);
             Set(t12, "tip", tip);
             Set(t12, "arrow", Arrow(tip));

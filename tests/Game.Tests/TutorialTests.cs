@@ -25,13 +25,13 @@ namespace Game.Tests
 
         static bool Blocked { get { return GameHost.FindActive("UIBlocker") != null; } }
 
-        /// Runs each command and notes the tip shown after it.
+        /// Runs each command, none of them kept off by the blocker, and notes the tip shown after it.
         List<string> Steps(params string[] commands)
         {
             var shown = new List<string> { Shown };
             foreach (string c in commands)
             {
-                Run(c);
+                Assert.DoesNotContain("behind", Run(c));   // each click is taken
                 if (Shown != shown.Last()) shown.Add(Shown);
             }
             return shown;
@@ -47,7 +47,7 @@ namespace Game.Tests
         [InlineData(9, "click Step1/Hand1|click Step1/Hand2|click Step1/Hand3|click Step2/Hand|click Step3/Ok", "Step1 Step2 Step3 -")]
         [InlineData(10, "click Step1/Hand|click Step1/Hand|wait 6|click Step2/Ok", "Step1 - Step2 -")]
         [InlineData(11, "click Step1/Ok|click Step2/Ok|click sleepyhead|wait 15|click Step3/Ok", "Step1 Step2 - Step3 -")]
-        [InlineData(12, "click obst_stone01|wait 6|click Tip/Ok|click gremlin|wait 10", "Step1 Step2 -")]
+        [InlineData(12, "click obst_stone01|wait 6|click Tip/Ok|click gremlin|wait 10", "Step1 -")]
         [InlineData(16, "click Step1/Ok|click Step2/Ok|click obst_stone01|wait 6|click Step3/Ok|click Step4/Ok", "Step1 Step2 - Step3 Step4 -")]
         [InlineData(18, "click Step1/Ok|click HiddenButton|click Step3/Ok", "Step1 Step2 Step3 -")]
         public void EachTutorial_RunsOnItsLevelStepByStep_AndEnds(int level, string commands, string steps)
