@@ -41,7 +41,8 @@ namespace Game.Tests
                 Assert.DoesNotContain("start_txt", TextOf("StartPanel/Description"));
                 int goals = TaskManager.I.taskType.Count(t => t != 0);
                 Assert.InRange(goals, 1, 6);
-                Assert.DoesNotContain("goal_txt", TextOf("StartPanel/Goal" + goals + "/Text"));
+                for (int goal = 1; goal <= goals; goal++)                        // no key without its text, no task without its key
+                    Assert.DoesNotMatch(@"goal_txt|620F\^c", TextOf("StartPanel/Goal" + goal + "/Text"));
                 Assert.Contains(ObjectsManager.I.housesList, h => h != null);
                 if (level != 55) continue;                                     // the decorations: a modern statue, animated ones, world 5's
                 Assert.Equal(2, Object.FindObjectsOfType<G.Environment.AnimatedEnvObject>().Length);

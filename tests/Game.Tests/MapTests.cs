@@ -188,6 +188,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void LastLevel_FinishedGoesThroughComics11ToMetaMapExtra_WhosePlayPlaysLevel59()
+        {
+            PlayLevel(59);
+            for (int i = 0; i < 3 && GameHost.FindActive("FinishPanel") == null; i++)
+                Run("click MushroomHouseCE(Clone)", "click FinalHouseCE(Clone)", "click TowerCE", "wait 25");
+            Run("click ButtonsExpert/Continue");
+            Go("Comics11");
+            Run("wait 1", "click Next", "wait 1", "click Next", "wait 1", "click Next");
+            Go("MetaMapExtra");
+            Assert.Equal(59, Player.I.MaxAvailableLevel);
+            Run("wait 1", "click Play");
+            Go("Game_temp");
+            Run("wait 3");
+            Assert.Equal("Level 59", TextOf("TimerPanel/Level"));
+        }
+
+        [Fact]
         public void RateUs_LaterMovesThePromptFiveLevelsOnRateOpensTheAddressAndStops()
         {
             OnMap(5);

@@ -173,13 +173,13 @@ namespace TimeManagerEngine
 		public int MaxAvailableLevel
 		{
 			get { return data.maxAvailableLevel; }
-			set { data.maxAvailableLevel = Math.Max(data.maxAvailableLevel, value); }
+			set { data.maxAvailableLevel = Math.Max(data.maxAvailableLevel, Math.Min(value, LEVELS_COUNT)); }
 		}
 
 		public int CurrentLevel
 		{
 			get { return data.currentLevel; }
-			set { data.currentLevel = value; }
+			set { data.currentLevel = Math.Min(value, LEVELS_COUNT); }
 		}
 
 		public int[] comicsShowed

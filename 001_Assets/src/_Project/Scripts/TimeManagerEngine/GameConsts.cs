@@ -819,6 +819,9 @@ namespace TimeManagerEngine
                 case TaskType.grade_flower_altar:
                     return "goal_txt_goal74";
                 
+                case TaskType.grade_lighthouse:
+                    return "goal_txt_goal75";
+                
                 default:
                     return string.Empty;
             }

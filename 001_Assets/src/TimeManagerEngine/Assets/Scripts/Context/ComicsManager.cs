@@ -119,6 +119,10 @@ namespace TimeManagerEngine
             {
                 Player.Instance.NextScene = Application.loadedLevelName == "Comics10" ? "MetaMapExtra" : "MetaMap";
             }
+            else if (Player.I.CurrentLevel == Player.LEVELS_COUNT)
+            {
+                Player.Instance.NextScene = "MetaMapExtra";
+            }
             else
                 Player.Instance.NextScene = "Game_temp";
 
