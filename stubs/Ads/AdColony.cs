@@ -1,8 +1,10 @@
 // Stand-in for the AdColony Unity SDK (namespace AdColony): only the members 002_Assets calls.
 // Answers through the static Ads events on the next frame: Configure completes with one zone per non-empty
-// zone id when the app id is given (none otherwise); a request for a configured zone gives an ad, any other fails;
+// zone id when the app id is given (none otherwise); a request for a configured zone gives an ad, any other fails
+// (OnRequestInterstitialFailed, then OnRequestInterstitialFailedWithZone with the zone id);
 // an ad can be shown once (then it is expired). Whether a zone is rewarded is set on the vendor's side, not in
-// any argument, so each finished view raises OnRewardGranted (success, no name, amount 0) and then OnClosed.
+// any argument, so each finished view raises OnRewardGranted (success, no name, amount 0) and then OnClosed;
+// a view the user closes with the back key (Escape) on its frame raises only OnClosed.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -34,6 +36,7 @@ namespace AdColony
     {
         internal readonly string zoneId;
         internal InterstitialAd(string zoneId) { this.zoneId = zoneId; }
+        public string ZoneId { get { return zoneId; } }
         public bool Expired { get; internal set; }
     }
 
@@ -44,6 +47,7 @@ namespace AdColony
         public static event Action<List<Zone>> OnConfigurationCompleted;
         public static event Action<InterstitialAd> OnRequestInterstitial;
         public static event Action OnRequestInterstitialFailed;
+        public static event Action<string> OnRequestInterstitialFailedWithZone;
         public static event Action<InterstitialAd> OnClosed;
         public static event Action<string, bool, string, int> OnRewardGranted;
 
@@ -62,7 +66,11 @@ namespace AdColony
             Later.NextFrame(() =>
             {
                 if (zones.Any(zone => zone.id == zoneId)) OnRequestInterstitial?.Invoke(new InterstitialAd(zoneId));
-                else OnRequestInterstitialFailed?.Invoke();
+                else
+                {
+                    OnRequestInterstitialFailed?.Invoke();
+                    OnRequestInterstitialFailedWithZone?.Invoke(zoneId);
+                }
             });
         }
 
@@ -77,7 +85,7 @@ namespace AdColony
             Debug.Log("[AdColony] video in zone " + ad.zoneId + " shown");
             Later.NextFrame(() =>
             {
-                OnRewardGranted?.Invoke(ad.zoneId, true, string.Empty, 0);
+                if (!Input.GetKeyDown(KeyCode.Escape)) OnRewardGranted?.Invoke(ad.zoneId, true, string.Empty, 0);
                 OnClosed?.Invoke(ad);
             });
         }

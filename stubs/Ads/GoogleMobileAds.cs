@@ -1,6 +1,7 @@
 // Stand-in for the Google Mobile Ads Unity plug-in (namespace GoogleMobileAds.Api): only the members 002_Assets calls.
 // Ads answer through their own events on the next frame: an empty ad unit id fails to load;
-// a loaded interstitial can be shown once, and closes on the frame after it is shown.
+// a loaded interstitial can be shown once, and closes on the frame after it is shown; an interstitial object is
+// single-use (as on iOS): once shown, it fails every later load and a new one must be made (Destroy releases it).
 using System;
 using AdsSdkStandIn;
 using UnityEngine;
@@ -68,6 +69,7 @@ namespace GoogleMobileAds.Api
     {
         readonly string adUnitId;
         bool loaded;
+        bool used;
 
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
@@ -81,9 +83,9 @@ namespace GoogleMobileAds.Api
         {
             Later.NextFrame(() =>
             {
-                loaded = !string.IsNullOrEmpty(adUnitId);
+                loaded = !used && !string.IsNullOrEmpty(adUnitId);
                 if (loaded) OnAdLoaded?.Invoke(this, EventArgs.Empty);
-                else OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "Empty ad unit id." });
+                else OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = used ? "Will not send request because interstitial object has been used." : "Empty ad unit id." });
             });
         }
 
@@ -95,8 +97,11 @@ namespace GoogleMobileAds.Api
                 return;
             }
             loaded = false;
+            used = true;
             Debug.Log("[AdMob] interstitial " + adUnitId + " shown");
             Later.NextFrame(() => OnAdClosed?.Invoke(this, EventArgs.Empty));
         }
+
+        public void Destroy() { loaded = false; used = true; }
     }
 }

@@ -49,11 +49,18 @@ namespace AdsTests
             adMob.LoadInterstitial("end");
             Runtime.Run(1f);
             adMob.HideBanner("menu");
+            adMob.ShowBanner("menu");
+            adMob.HideBanner("menu");   // hidden while it loads: it stays hidden
             adMob.ShowInterstitial("end");
             Runtime.Run(1f);
             adMob.ShowInterstitial("end");
+            adMob.LoadInterstitial("end");
+            Runtime.Run(1f);
+            adMob.ShowInterstitial("end");
+            Runtime.Run(1f);
 
-            Assert.Equal(new[] { "banner shop False", "show end False", "banner menu True", "load end True", "show end True", "show end False" }, results);
+            Assert.Equal(new[] { "banner shop False", "show end False", "banner menu True", "load end True", "show end True", "show end False",
+                "load end True", "show end True" }, results);
         }
 
         [Fact]
@@ -119,6 +126,7 @@ namespace AdsTests
             var settings = ScriptableObject.CreateInstance<AdColonySettings>();
             Set(settings, "m_appID", "app");
             settings.Videos.Add(Set(new AdColonySettings.Video(), "m_alias", Alias(AdsType.Video, "reward"), "m_zoneId", "zone", "m_rewarded", true));
+            settings.Videos.Add(Set(new AdColonySettings.Video(), "m_alias", Alias(AdsType.Video, "break"), "m_zoneId", "zone-break"));
             var adColony = new AdColonyWrapper(settings);
             adColony.ConnectResult += Record<ResultEventArgs>("connect");
             adColony.VideoLoadResult += Record<ActionResultEventArgs>("load");
@@ -128,12 +136,23 @@ namespace AdsTests
             adColony.Connect();
             Runtime.Run(1f);
             adColony.LoadVideo("reward");
+            adColony.LoadVideo("break");
+            Runtime.Run(1f);
+            adColony.ShowVideo("break");
             Runtime.Run(1f);
             adColony.ShowVideo("reward");
             Runtime.Run(1f);
             adColony.ShowVideo("reward");
+            adColony.LoadVideo("reward");
+            Runtime.Run(1f);
+            adColony.ShowVideo("reward");
+            Input.KeysDown.Add(KeyCode.Escape);   // closed before its end: no reward
+            Runtime.Step();
+            Input.KeysDown.Clear();
+            Runtime.Run(1f);
 
-            Assert.Equal(new[] { "show reward False", "connect True", "load reward True", "show reward True", "show reward False" }, results);
+            Assert.Equal(new[] { "show reward False", "connect True", "load reward True", "load break True", "show break True", "show reward True",
+                "show reward False", "load reward True", "show reward False" }, results);
         }
 
         [Fact]

@@ -67,8 +67,10 @@ namespace Cyvatix.AdColonyWrapper
             var zoneArray = m_settings.Videos.Select(video => video.ZoneId).ToArray();
             var appOptions = new AppOptions();
             appOptions.AdOrientation = AdOrientationType.AdColonyOrientationPortrait;
-            Ads.OnConfigurationCompleted += (zones_) =>
+            Action<List<Zone>> onConfigurationCompleted = null;
+            onConfigurationCompleted = (zones_) =>
             {
+                Ads.OnConfigurationCompleted -= onConfigurationCompleted;
                 _connectResponse = true;
                 if (zones_ == null || zones_.Count <= 0)
                 {
@@ -79,8 +81,10 @@ namespace Cyvatix.AdColonyWrapper
                 m_isConnected = true;
                 ConnectResult?.SafeInvoke(this, new ResultEventArgs(true, string.Empty));
             };
+            Ads.OnConfigurationCompleted += onConfigurationCompleted;
             _coroutineQueue.Enqueue(Timer(AdvertisingManager.TIMEOUT, () =>
             {
+                Ads.OnConfigurationCompleted -= onConfigurationCompleted;
                 ConnectResult?.SafeInvoke(this, new ResultEventArgs(false, "Timeout."));
             }));
             Ads.Configure(m_settings.AppID, appOptions, zoneArray);
@@ -191,9 +195,11 @@ namespace Cyvatix.AdColonyWrapper
             public void Load()
             {
                 Ads.OnRequestInterstitial += new Action<AdColony.InterstitialAd>(OnRequestInterstitial);
-                Ads.OnRequestInterstitialFailed += new Action(OnRequestInterstitialFailed);
+                Ads.OnRequestInterstitialFailedWithZone += new Action<string>(OnRequestInterstitialFailed);
                 _coroutineQueue.Enqueue(LoadingTimer(AdvertisingManager.TIMEOUT, () =>
                 {
+                    Ads.OnRequestInterstitial -= new Action<AdColony.InterstitialAd>(OnRequestInterstitial);
+                    Ads.OnRequestInterstitialFailedWithZone -= new Action<string>(OnRequestInterstitialFailed);
                     _parent.VideoLoadResult?.SafeInvoke(_parent, new ActionResultEventArgs(false, _settings.Alias, string.Empty));
                     Debug.LogWarning($"Истекло время ожидания загрузки видео рекламы с псевдонимом '{_settings.Alias}'.");
                 }));
@@ -202,21 +208,29 @@ namespace Cyvatix.AdColonyWrapper
                 AdColony.Ads.RequestInterstitialAd(_settings.ZoneId, adOptions);
             }
 
-            private void OnRequestInterstitialFailed()
+            private void OnRequestInterstitialFailed(string zoneId)
             {
+                if (zoneId != _settings.ZoneId)
+                {
+                    return;
+                }
                 _ad = null;
                 _isResponsed = true;
                 Ads.OnRequestInterstitial -= new Action<AdColony.InterstitialAd>(OnRequestInterstitial);
-                Ads.OnRequestInterstitialFailed -= new Action(OnRequestInterstitialFailed);
+                Ads.OnRequestInterstitialFailedWithZone -= new Action<string>(OnRequestInterstitialFailed);
                 _parent.VideoLoadResult?.SafeInvoke(_parent, new ActionResultEventArgs(false, _settings.Alias, string.Empty));
             }
 
             private void OnRequestInterstitial(InterstitialAd ad)
             {
+                if (ad.ZoneId != _settings.ZoneId)
+                {
+                    return;
+                }
                 _ad = ad;
                 _isResponsed = true;
                 Ads.OnRequestInterstitial -= new Action<AdColony.InterstitialAd>(OnRequestInterstitial);
-                Ads.OnRequestInterstitialFailed -= new Action(OnRequestInterstitialFailed);
+                Ads.OnRequestInterstitialFailedWithZone -= new Action<string>(OnRequestInterstitialFailed);
                 _parent.VideoLoadResult?.SafeInvoke(_parent, new ActionResultEventArgs(true, _settings.Alias, string.Empty));
             }
 
@@ -232,25 +246,28 @@ namespace Cyvatix.AdColonyWrapper
                 {
                     Ads.OnRewardGranted += new Action<string, bool, string, int>(OnRewardGranted);
                 }
-                else
-                {
-                    Ads.OnClosed += new Action<InterstitialAd>(OnClosed);
-                }
+                Ads.OnClosed += new Action<InterstitialAd>(OnClosed);
                 Ads.ShowAd(_ad);
             }
 
             private void OnClosed(InterstitialAd ad)
             {
-                if (_settings.Rewarded == false)
+                if (ad.ZoneId == _settings.ZoneId)
                 {
                     Ads.OnClosed -= new Action<AdColony.InterstitialAd>(OnClosed);
-                    _parent.VideoShowResult?.SafeInvoke(_parent, new ActionResultEventArgs(true, _settings.Alias, string.Empty));
+                    Ads.OnRewardGranted -= new Action<string, bool, string, int>(OnRewardGranted);
+                    _parent.VideoShowResult?.SafeInvoke(_parent, new ActionResultEventArgs(_settings.Rewarded == false, _settings.Alias, string.Empty));
                 }
             }
 
             private void OnRewardGranted(string zoneId, bool isSuccess, string name, int amount)
             {
+                if (zoneId != _settings.ZoneId)
+                {
+                    return;
+                }
                 Ads.OnRewardGranted -= new Action<string, bool, string, int>(OnRewardGranted);
+                Ads.OnClosed -= new Action<AdColony.InterstitialAd>(OnClosed);
                 _parent.VideoShowResult?.SafeInvoke(_parent, new ActionResultEventArgs(isSuccess, _settings.Alias, string.Empty));
             }
 

@@ -246,6 +246,8 @@ namespace Cyvatix.AdMobWrapper
 
             public void Hide()
             {
+                m_banner.OnAdLoaded -= new EventHandler<EventArgs>(OnAdLoaded);
+                m_banner.OnAdFailedToLoad -= new EventHandler<GoogleMobileAds.Api.AdFailedToLoadEventArgs>(OnAdFailedToLoad);
                 if (m_isShowed == false)
                 {
                     return;
@@ -362,6 +364,8 @@ namespace Cyvatix.AdMobWrapper
             void OnAdClosed(object sender, EventArgs e)
             {
                 m_interstitial.OnAdClosed -= new EventHandler<EventArgs>(OnAdClosed);
+                m_interstitial.Destroy();
+                m_interstitial = new InterstitialAd(m_settings.AdUnitID);
                 m_parent.InterstitialShowResult?.SafeInvoke(m_parent, new ActionResultEventArgs(true, m_settings.Alias, string.Empty));
             }
 

@@ -42,6 +42,11 @@ namespace Cyvatix.ChartboostWrapper
 			{
 				try
 				{
+					if (_isLoading)
+					{
+						return;
+					}
+
 					if (IsLoaded())
 					{
 						_parent.VideoLoadResult.SafeInvoke(_parent, new ActionResultEventArgs(true, Settings.Alias, string.Empty));
@@ -243,6 +248,11 @@ namespace Cyvatix.ChartboostWrapper
 			{
 				try
 				{
+					if (_isLoading)
+					{
+						return;
+					}
+
 					if (IsLoaded())
 					{
 						_parent.InterstitialLoadResult.SafeInvoke(_parent, new ActionResultEventArgs(true, Settings.Alias, string.Empty));
@@ -416,7 +426,7 @@ namespace Cyvatix.ChartboostWrapper
 			{
 				ConnectResult.SafeInvoke(this, new ResultEventArgs(true, string.Empty));
 			}
-			else
+			else if (!_connecting)
 			{
 				try
 				{
@@ -430,6 +440,8 @@ namespace Cyvatix.ChartboostWrapper
 							(() =>
 							{
 								_connecting = false;
+
+								Chartboost.didInitialize -= this.OnConnect;
 
 								ConnectResult.SafeInvoke(this, new ResultEventArgs(false, "Connecting to Chartboost has been timeouted."));
 							}
