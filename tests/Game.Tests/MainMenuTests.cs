@@ -118,9 +118,11 @@ namespace Game.Tests
             Run("click SettingsPanel/Ok");
             Assert.Null(GameHost.FindActive("SettingsPanel"));
 
-            Run("click Settings", "type SoundSlider 70", "click Fullscreen", "click Decline");
+            Run("click Settings", "type SoundSlider 70", "click Fullscreen", "click SystemCursor", "click Decline");
             Assert.Equal(40, Player.I.SoundVolume);
             Assert.True(Player.I.Fullscreen);
+            Assert.True(Player.I.SystemCursor);
+            Assert.Null(Cursor.Current);
             Assert.Null(GameHost.FindActive("SettingsPanel"));
         }
 
@@ -238,6 +240,40 @@ namespace Game.Tests
             Run("wait 1");
             Assert.True(manager.isContainersEmpty());
             Assert.Null(GameHost.FindActive("AchievementsPanel"));
+        }
+
+        [Fact]
+        public void WindowManager_ShadowFollowsAWindowHiddenOrShownWhileItFades()
+        {
+            StartWith("Bob");
+            var manager = MainMenuManager.I.windowManager;
+            manager.ShowWnd("SettingsPanel");
+            Run("wait 0.1");
+            manager.HideWnd("SettingsPanel");
+            Run("wait 1");
+            Assert.False(manager.shadow.activeSelf);
+            manager.ShowWnd("SettingsPanel");
+            Run("wait 1");
+            manager.HideWnd("SettingsPanel");
+            Run("wait 0.1");
+            manager.ShowWnd("AchievementsPanel");
+            Run("wait 1");
+            Assert.True(manager.shadow.activeSelf);
+            Assert.Equal(0.4f, manager.shadow.GetComponent<tk2dSprite>().color.a, 3);
+        }
+
+        [Fact]
+        public void WindowManager_GroupAnimationHidesTheShadowAfterHideAll()
+        {
+            StartWith("Bob");
+            var manager = SceneKit.Set(MainMenuManager.I.windowManager, "isGroupAnimation", true);
+            manager.ShowWnd("SettingsPanel");
+            manager.ShowWnd("AchievementsPanel");
+            Run("wait 1");
+            manager.HideAll();
+            Run("wait 1");
+            Assert.True(manager.isContainersEmpty());
+            Assert.False(manager.shadow.activeSelf);
         }
     }
 }

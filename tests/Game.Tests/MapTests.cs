@@ -159,6 +159,8 @@ namespace Game.Tests
             Assert.NotNull(GameHost.FindActive("SettingsPanel"));
             Run("click SettingsPanel/Ok");
             Assert.Null(GameHost.FindActive("SettingsPanel"));
+            Run("click Settings", "click Decline");
+            Assert.Null(GameHost.FindActive("SettingsPanel"));
 
             Run("click ExtraLevels");
             Go("Comics10");

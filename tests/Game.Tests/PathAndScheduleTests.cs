@@ -123,6 +123,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void RollBackTime_WindsBackGameTimeOnly_GuiCallsStillFire()
+        {
+            Runtime.BeginLoad();
+            new GameObject("ScheduleHelper").AddComponent<ScheduleHelper>();
+            Runtime.EndLoad();
+
+            float gameTime = AppTimer.I.gameTime;
+            AppTimer.I.RollBackTime(1f);
+            Assert.Equal(gameTime - 1f, AppTimer.I.gameTime);
+            Schedule.Action(Count, 0.5f);
+            Runtime.Run(1f);
+            Assert.Equal(1, fired);
+        }
+
+        [Fact]
         public void ConfigRows_AreParsedIntoCostsAndGives()
         {
             string text = "costs\tfood\twood\tstone\tgem\tworker\tfireman\twizard\thumorist\ttime\r\n"

@@ -41,6 +41,7 @@ namespace TimeManagerEngine
 				yield return new UnityEngine.WaitForSeconds(0.2f);
 				async.allowSceneActivation = true;
 			}
+			yield return null;
 		}
 	}
     }

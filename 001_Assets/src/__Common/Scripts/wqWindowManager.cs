@@ -58,7 +58,7 @@ namespace TimeManagerEngine
     
     	public bool isNeedToHideShadow()
     	{
-    		return (toShowWndList.Count == 0 && toHideWndList.Count == 1 && showedWndList.Count == 0);
+    		return (toShowWndList.Count == 0 && toHideWndList.Count > 0 && showedWndList.Count == 0);
     	}
     	
     	public bool isAnimatePlaying()
@@ -171,7 +171,7 @@ namespace TimeManagerEngine
     		if (shadow != null && isNeedToHideShadow())
     		{
     			shadow.SetActive(false);
-    			StartCoroutine(ShadowHiding());
+    			StartCoroutine("ShadowHiding");
     		}
     	}
     	
@@ -241,7 +241,7 @@ namespace TimeManagerEngine
     		}
     		if (shadow != null && isNeedToHideShadow())
     		{
-    			StartCoroutine(ShadowHiding());
+    			StartCoroutine("ShadowHiding");
     		}
     	}
     	
@@ -312,7 +312,7 @@ namespace TimeManagerEngine
     		
     		if (shadow != null && isNeedToHideShadow())
     		{
-    			StartCoroutine(ShadowHiding());
+    			StartCoroutine("ShadowHiding");
     		}
     	}
     	
@@ -352,14 +352,14 @@ namespace TimeManagerEngine
     		toShowWndList.Add(wnd);
     		currWindowLayer += offWindowLayer;
     		
-    		if (showShadow && shadow != null && !shadow.activeSelf)
+    		if (showShadow && shadow != null && (!shadow.activeSelf || isHidinfStarted))
     		{
-    			StartCoroutine(ShadowShowing());
+    			StartCoroutine("ShadowShowing");
     			shadow.transform.position = new Vector3(0, 0, windowLayer + 1.0f);
     		}
     		else if (!showShadow && shadow != null)
     		{
-    			StartCoroutine(ShadowHiding());
+    			StartCoroutine("ShadowHiding");
     		}
     	}
     	
@@ -387,6 +387,7 @@ namespace TimeManagerEngine
     			if (toShowWndList.Contains(wnd))
     			{
     				toShowWndList.Remove(wnd);
+    				currWindowLayer -= offWindowLayer;
     			}
     			return;
     		}
@@ -412,6 +413,7 @@ namespace TimeManagerEngine
     	
     	public void HideAll(bool isAnimated = true)
     	{
+    		currWindowLayer -= offWindowLayer * toShowWndList.Count;
     		toShowWndList.Clear();
     		
     		foreach (wqWindow wnd in showedWndList)
@@ -462,7 +464,7 @@ namespace TimeManagerEngine
     	private IEnumerator ShadowShowing()
     	{
     		shadow.SetActive(true);
-    		StopCoroutine(ShadowHiding());
+    		StopCoroutine("ShadowHiding");
     		isHidinfStarted = false;
     		shadowSprite = shadow.GetComponent<tk2dBaseSprite>();
     		currShadowColor = shadowSprite.color;
@@ -482,7 +484,7 @@ namespace TimeManagerEngine
     		}
     		
     		isHidinfStarted = true;
-    		StopCoroutine(ShadowShowing());
+    		StopCoroutine("ShadowShowing");
     		shadowSprite = shadow.GetComponent<tk2dBaseSprite>();
     		currShadowColor = shadowSprite.color;
     		while (currShadowColor.a != minShadowAlpha)

@@ -139,9 +139,10 @@ namespace TimeManagerEngine
             Player.Instance.SoundVolume = soundVolumeCachedValue;
             Player.Instance.MusicVolume = musicVolumeCachedValue;
             Player.Instance.Fullscreen = fullscreenCachedValue;
+            systemCursorToggle.IsOn = systemCursorCachedValue;
             Player.Instance.Save();
 
-            if (Application.loadedLevelName.Equals("MainMenu"))
+            if (Application.loadedLevelName.Equals("MetaMap") || Application.loadedLevelName.Equals("MetaMapExtra") || Application.loadedLevelName.Equals("MainMenu"))
             {
                 wqSingleWindowManager.Instance.wndManager.HideWnd(this);
                 

@@ -54,7 +54,6 @@ namespace TimeManagerEngine
         public void RollBackTime(float timeScale)
         {
             gameTime -= timeScale;
-            _guiTimeScale -= timeScale;
         }
         
         private void Update()
