@@ -214,7 +214,10 @@ namespace Game.Tests
             PlayLevel(12);
             Run("wait 1");
             var chest = One<Chest>();
-            Run("wait 3.2", "click Pause", "click Continue");
+            Run("wait 3.2", "click Pause");
+            Assert.False(chest.GetComponent<AudioSource>().isPlaying);
+            Run("click Continue");
+            Assert.True(chest.GetComponent<AudioSource>().isPlaying);
             Assert.Equal("Run", chest.animator.current);        // S20
             var before = new ResourcesAmount(Have);
             Run("click chest", "click chest");
@@ -239,12 +242,12 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void HiddenObject_ClickedWindsTheClockBack30Seconds()
+        public void HiddenObject_ClickedWindsTheClockBack30SecondsOnce()
         {
             PlayLevel(13);
             Run("wait 40");
             float progress = Find<tk2dUIProgressBar>("TimerPanel/Progress").Value;
-            Run("click hidden_object_02");
+            Run("click hidden_object_02", "click hidden_object_02");
             Assert.InRange(Find<tk2dUIProgressBar>("TimerPanel/Progress").Value - progress, 0.15f, 0.18f);
             Run("wait 2");
             Assert.Empty(Object.FindObjectsOfType<HiddenObject>());

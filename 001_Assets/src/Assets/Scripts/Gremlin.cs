@@ -70,6 +70,7 @@ namespace TimeManagerEngine
 			{
 				ActionsQueueManager.I.RemoveAction (ActionType.Act_Obj_Demolish, this);
 			}
+			AppTimer.I.event_GameTimeScaleChanged -= this.HandleGameTimeScaleChanged;
 		}
 
 		public void HandleOnSoundsVolumeChanged()
@@ -143,6 +144,7 @@ namespace TimeManagerEngine
 					if (coroutine_RunToNextPoint != null)
 						StopCoroutine(coroutine_RunToNextPoint);
 					RunToSpawnPoint();
+					yield break;
                 }
 			}
 

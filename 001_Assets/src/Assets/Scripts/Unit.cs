@@ -81,6 +81,7 @@ namespace TimeManagerEngine
 		protected void OnDestroy()
 		{
 			StopAllCoroutines();
+			AppTimer.I.event_GameTimeScaleChanged -= this.HandleGameTimeScaleChanged;
 		}
 
 		protected override PathInfo GetPathToObject(BaseObject obj)

@@ -30,6 +30,7 @@ namespace TimeManagerEngine
 			if (target == null)
 			{
 				needToStopWork = true;
+				GameObject.Destroy(obj.gameObject);
 				return;
 			}
 
@@ -81,6 +82,8 @@ namespace TimeManagerEngine
 			if (animNameHash == Animator.StringToHash("Base Layer.druidCast"))
 			{
 				float duration = ObjectsDataManager.I.GetActionTime (target.ObjectType, currentAction);
+				if (Mathf.Approximately(duration, 0f))
+					duration = GameConsts.GetActionTime(currentAction);
 				duration /= BoostsManager.I.WorkSpeedCoeff;
 				return castClip.length / duration;
 			}

@@ -47,7 +47,7 @@ namespace TimeManagerEngine
 
         private void Update()
         {
-            if (m_ChestSource.isPlaying)
+            if (m_ChestSource.isPlaying || AppTimer.I.gameTimeScale == 0.0f)
                 return;
 
             HandleOnSoundsVolumeChanged();
@@ -69,6 +69,11 @@ namespace TimeManagerEngine
 
             if(EnemyManager.Inited)
                 EnemyManager.I.HandleEnemyDestroyed(this);
+        }
+
+        private void OnDestroy()
+        {
+            AppTimer.I.event_GameTimeScaleChanged -= HandleGameTimeScaleChanged;
         }
 
         public void HandleOnSoundsVolumeChanged()
@@ -149,6 +154,7 @@ namespace TimeManagerEngine
                     if(coroutine_RunToNextPoint != null)
                     StopCoroutine(coroutine_RunToNextPoint);
                     RunToSpawnPoint();
+                    yield break;
                 }
             }
             

@@ -164,7 +164,7 @@ namespace TimeManagerEngine
 
 		protected override IEnumerator AnimateWork(float duration, Action callback)
         {
-            if (target.IsFern || target.IsDevocote || target.IsGrandmaHouse || target.IsFinalBuilding || target.IsMushroom)
+            if (target != null && (target.IsFern || target.IsDevocote || target.IsGrandmaHouse || target.IsFinalBuilding || target.IsMushroom))
             {
                 return base.AnimateWork(duration, callback);
             }

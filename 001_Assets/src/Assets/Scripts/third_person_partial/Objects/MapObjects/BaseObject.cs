@@ -97,7 +97,7 @@ namespace TimeManagerEngine
             if (data != null)
             {
                 objectsAtlas = data.collection;
-                if (spriteObject.Collection != objectsAtlas)
+                if (spriteObject != null && spriteObject.Collection != objectsAtlas)
                 {
                     spriteObject.Collection = objectsAtlas;
                     spriteObject.Build();

@@ -37,6 +37,7 @@ public class HiddenObject : BaseObject, IClickableObject
 
     public void HandleOnClick()
     {
+        uiItem.OnClick -= HandleOnClick;
         wqLocalSingletonBehaviour<GameLogicManager>.I.Pick_HiddenObject();
         wqGlobalSingletonBehaviour<AudioManager>.I.PlaySound(AudioClipId.sound_resources_picked);
         anim.enabled = true;
