@@ -28,6 +28,7 @@ namespace Game.Tests
             Assert.Single(ObjectsManager.I.housesList);
             Assert.Equal(7, ObjectsManager.I.objectsList.Count);
             Assert.Equal(new[] { 1, 26, 14 }, TaskManager.I.taskType.Take(3));
+            Assert.Equal(1010, HexGrid.I.GetCellByIndex(15, 21).CellTileIndex);
             Assert.DoesNotContain(BoostsManager.I.boosts.Values, b => b.isAvailable);
         }
 
@@ -49,6 +50,16 @@ namespace Game.Tests
                 Assert.NotNull(GameHost.FindActive("StatueModern"));
                 Assert.NotNull(GameHost.FindActive("world5_tree01"));
             }
+        }
+
+        [Fact]
+        public void Reloading_ALevelKeepsOnlyItsNewHallAndSheepfold()
+        {
+            PlayLevel(10);
+            LevelDataManager.I.LoadLevel(System.IO.File.ReadAllText(System.IO.Path.Combine(GameHost.FindStreamingAssets(), "Levels", "level_10.txt")));
+            Run("wait 1");
+            Assert.Single(ObjectsManager.I.hallsList);
+            Assert.Single(ObjectsManager.I.sheepFolds);
         }
 
         [Fact]
@@ -75,6 +86,18 @@ namespace Game.Tests
             Assert.Equal("task_solved", Object.FindObjectOfType<TasksPanel>().tasksIcons[0].SpriteName);
             Assert.Null(GameHost.FindActive("TasksPanel/Goal1"));
             Assert.Contains("Remove stone", TextOf("TasksPanel/Goal2/Text"));
+        }
+
+        [Fact]
+        public void Goals_CountAlsoWhenTheLevelHasMoreThanSix()
+        {
+            PlayLevel(1);
+            var tasks = Enumerable.Repeat(new LDTask { task_type = 26, task_amount = 1 }, 7).ToList();
+            tasks[0] = new LDTask { task_type = 1, task_amount = 15 };
+            TaskManager.I.ClearAll();
+            TaskManager.I.LoadData(new LDStartCondition(), new LDEndCondition(), tasks);
+            Run("click res_food", "wait 6");
+            Assert.Equal(15, TaskManager.I.taskHaveAmount[0]);
         }
 
         [Fact]

@@ -107,6 +107,8 @@ namespace TimeManagerEngine
             objectsList.Clear();
 
             housesList.Clear();
+            hallsList.Clear();
+            sheepFolds.Clear();
             
             waterColumnsList.Clear();
 

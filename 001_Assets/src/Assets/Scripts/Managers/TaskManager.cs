@@ -69,7 +69,7 @@ namespace TimeManagerEngine
 			{
 				if (i >= maxNumTasks)
 				{
-					return;
+					break;
 				}
 
 				taskType[i] = level_tasks[i].task_type;

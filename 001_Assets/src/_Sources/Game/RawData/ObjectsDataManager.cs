@@ -28,6 +28,7 @@ namespace TimeManagerEngine
 				WWW www = new WWW(filepath);
 				yield return www;
 				confData = ConfigParser.GetConfigData(www.text);
+				www.Dispose();
 			}
 			else
 			{

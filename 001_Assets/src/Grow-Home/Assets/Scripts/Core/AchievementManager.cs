@@ -49,6 +49,7 @@ namespace TimeManagerEngine
                     GameLogicManager.I.event_beforeObjectDestroyed -= Handleevent_beforeObjectDestroyed;
                     GameLogicManager.I.event_pick_HiddenObject -= Handlevent_HiddenObject;
                     GameLogicManager.I.event_MovableObst -= Handlevent_MovableObst;
+                    GameLogicManager.I.event_Fern -= Handlevent_Fern;
                 }
                 if (TaskManager.Inited)
                 {

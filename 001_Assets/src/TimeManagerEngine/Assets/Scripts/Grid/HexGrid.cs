@@ -85,8 +85,11 @@ namespace TimeManagerEngine
                 j = 0;
                 while (j < columnsCount)
                 {
-                    cells[i][j].CellType = HexCellType.kCell_Grass;
-                    cells[i][j].CellTileIndex = 0;
+                    if (cells[i][j] != null)
+                    {
+                        cells[i][j].CellType = HexCellType.kCell_Grass;
+                        cells[i][j].CellTileIndex = 0;
+                    }
                     j++;
                 }
                 i++;
@@ -101,6 +104,8 @@ namespace TimeManagerEngine
             Vector3 posOffset;
             HexCell cell;
             LDGridCell gridCell;
+            while (cells.Count < rowsCount)
+                cells.Add(new List<HexCell>(new HexCell[columnsCount]));
             for (int i = 0; i < grid_cells.Count; i++)
             {
                 gridCell = grid_cells[i];
@@ -115,6 +120,7 @@ namespace TimeManagerEngine
                 cell.column = gridCell.index_j;
                 cell.CellType = gridCell.cell_type;
                 cell.CellTileIndex = gridCell.cell_index;
+                cells[cell.row][cell.column] = cell;
             }
 
             posOffset = (float)(rowsCount - 1) * rowsOffset + (float)(columnsCount - 1) * columnsOffset;

@@ -82,6 +82,9 @@ namespace GnomesGarden.Utils
         {
             if (updater != null)
                 updater.Dispose();
+
+            if (TutorialsManager.Inited)
+                TutorialsManager.I.TutorialShowen -= OnTutorialWindowShow;
         }
 
         /// <inheritDoc />

@@ -18,6 +18,12 @@ namespace Assets.Scripts.Tutorial.TutorialImplementations
             GameLogicManager.Instance.fireman_house_build += OnFiremanHouseBuiled;
         }
 
+        private void OnDisable()
+        {
+            if (GameLogicManager.Inited)
+                GameLogicManager.Instance.fireman_house_build -= OnFiremanHouseBuiled;
+        }
+
         protected override void Next()
         {
             if (pauseAfterStep == curTutorialIndex && !firemanHouseBuild)
