@@ -129,10 +129,11 @@ namespace UnityEngine
         public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode mode) { Current = texture; }
     }
 
-    public sealed class WWW : CustomYieldInstruction
+    public sealed class WWW : CustomYieldInstruction, IDisposable
     {
         readonly string path;
         public WWW(string url) { path = url.StartsWith("file://") ? url.Substring(7) : url; }
+        public void Dispose() { }
         public override bool keepWaiting { get { return false; } }
         public string error { get { return File.Exists(path) ? null : "file not found: " + path; } }
         public string text { get { return File.Exists(path) ? File.ReadAllText(path) : ""; } }

@@ -163,6 +163,8 @@ namespace Game.Tests
             Run("click Track1/Play");
             Assert.Equal("track_garden", Find<AudioSource>("MusicWindow").clip.name);
             Assert.True(AudioManager.I.musicPaused);
+            Run("wait 125");                                                   // the menu music's clip comes round again: it stays paused
+            Assert.DoesNotContain("plays music_main_menu", Screen());
             Run("click Track1/Pause");
             Assert.False(Find<AudioSource>("MusicWindow").isPlaying);
             Assert.False(AudioManager.I.musicPaused);

@@ -251,6 +251,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void HiddenObject_ClickedAfterAStarIsLost_GivesTheStarBack()
+        {
+            PlayLevel(13);
+            Run("wait 95");
+            Assert.Equal(2, Player.I.currStarsAmount);
+            Run("click hidden_object_02", "wait 1");
+            Assert.Equal(3, Player.I.currStarsAmount);
+            Assert.NotNull(GameHost.FindActive("TimerPanel/Star1"));
+            Run("wait 30");
+            Assert.Equal(2, Player.I.currStarsAmount);
+            Assert.Null(GameHost.FindActive("TimerPanel/Star1"));
+        }
+
+        [Fact]
         public void Level50_UsesTheCollectionEditionPrefabsAndCountsTheirGoalsOnce()
         {
             PlayLevel(50);

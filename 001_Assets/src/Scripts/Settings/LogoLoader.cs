@@ -32,6 +32,7 @@ namespace TimeManagerEngine
 
 
 				logoRender.material.mainTexture = www.texture as Texture2D;  
+				www.Dispose();
 			}
 			else
 			{ 

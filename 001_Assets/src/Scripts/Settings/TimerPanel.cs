@@ -190,11 +190,17 @@ namespace TimeManagerEngine
 			currIndex          = 0;
 			alertDelaySeconds  = 5.0f / 1.0f;
 
+			Player.Instance.currStarsAmount = 3;
+			foreach (GameObject star in stars) {
+				star.SetActive(true);
+			}
+			timeProgressFiller.SetActive(true);
+			timeProgress.gameObject.SetActive(true);
+
 			if (disposable != null) {
 				disposable.Dispose();
+				disposable = Observable.FromCoroutine(IE_UpdateTimer).Subscribe();
 			}
-				
-			disposable = Observable.FromCoroutine(IE_UpdateTimer).Subscribe();
 		}
 			
         IEnumerator IE_HideStar(int index)

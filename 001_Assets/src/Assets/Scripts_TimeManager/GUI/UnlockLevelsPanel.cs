@@ -55,6 +55,8 @@ namespace TimeManagerEngine
                     m_PlayAnim.gameObject.SetActive(false);
                     m_PlayIcon.gameObject.SetActive(true);
                     m_PlayButton.ButtonState = tk2dSpriteButton.eButtonState.kNormal;
+                    unlockLevelsLabel.gameObject.SetActive(true);
+                    noAdvertisementLabel.gameObject.SetActive(false);
                 }
                 else
                 {

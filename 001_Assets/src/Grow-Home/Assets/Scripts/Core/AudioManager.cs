@@ -118,6 +118,7 @@ namespace TimeManagerEngine
 
             if (!this.cachedAudioClipEntities.ContainsKey(soundId))
             {
+                freeSoundSources.Add(source);
                 return;
             }
             source.clip = this.cachedAudioClipEntities[soundId].TargetAudioClip;
@@ -152,7 +153,7 @@ namespace TimeManagerEngine
 
         public void PauseMusic()
         {            
-            if (this.musicCoroutine != null)
+            if (this.musicCoroutine != null || this.gameMusicPlayingNow)
             {
                 this.musicPaused = true;
                 this.musicSource.Pause();
@@ -161,7 +162,7 @@ namespace TimeManagerEngine
 
         public void ResumeMusic()
         {
-            if (this.musicCoroutine != null && this.musicPaused)
+            if ((this.musicCoroutine != null || this.gameMusicPlayingNow) && this.musicPaused)
             {
                 this.musicPaused = false;
                 this.musicSource.Play();
@@ -181,7 +182,7 @@ namespace TimeManagerEngine
             }
             while (true)
             {
-                if (this.musicPaused)
+                while (this.musicPaused)
                 {
                     yield return null;
                 }
@@ -191,6 +192,10 @@ namespace TimeManagerEngine
                     this.musicSource.clip = this.currentPlayingMusicClip.TargetAudioClip;
                     this.musicSource.volume = 0;
                     this.musicSource.Play();
+                }
+                else if (this.currentPlayingMusicClip == null)
+                {
+                    yield break;
                 }
                 yield return this.StartCoroutine(MusicFadeOut());
                 yield return new WaitForSeconds(this.currentPlayingMusicClip.TargetAudioClip.length - 2.0f);
@@ -237,6 +242,10 @@ namespace TimeManagerEngine
 
                 foreach (AudioClipId musicClip in goingPlayMusicClips)
                 {
+                    while (this.musicPaused)
+                    {
+                        yield return null;
+                    }
                     this.currentPlayingMusicClip = cachedAudioClipEntities[musicClip];
                     this.musicSource.clip = this.currentPlayingMusicClip.TargetAudioClip;
                     this.musicSource.volume = 0;
