@@ -23,7 +23,7 @@ namespace Game.Tests
             return t;
         }
 
-        // ---- Job 1: boosts --------------------------------------------------------------------------------------
+        // ---- boosts --------------------------------------------------------------------------------------
 
         [Fact]
         public void BoostRules_CooldownFromTheStart_DurationThenCooldownAgain_FreezeOffInEasy()
@@ -88,7 +88,7 @@ namespace Game.Tests
             Assert.InRange(Until(() => altar.isRestored), 2.2f, 2.8f);         // act_restore_altar: 5 s, halved
         }
 
-        // ---- Job 2: trophies ------------------------------------------------------------------------------------
+        // ---- trophies ------------------------------------------------------------------------------------
 
         [Fact]
         public void Trophies_EarnedOnceWithAToast_ShownInFinishPanelAndAchievementsPanel_AndSaved()
@@ -180,7 +180,7 @@ namespace Game.Tests
             }
         }
 
-        // ---- Job 4: hints and feedback ----------------------------------------------------------------------------
+        // ---- hints and feedback ----------------------------------------------------------------------------
 
         [Fact]
         public void Hints_PanelsNearTheObject_PathHighlight_WorkCountdown_UpgradeIcon_PeriodicHighlight()
@@ -253,7 +253,7 @@ namespace Game.Tests
             Assert.Equal(FarmState.ProductionInProgress, One<Farm>().farmState);    // the fireman brought water
         }
 
-        // ---- Job 5: effects --------------------------------------------------------------------------------------
+        // ---- effects --------------------------------------------------------------------------------------
 
         [Fact]
         public void Effects_MadeWhenAskedRemovedWhenDone_TheFinishWaitsForTheFireworks()

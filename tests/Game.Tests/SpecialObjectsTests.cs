@@ -33,7 +33,7 @@ namespace Game.Tests
             Assert.Equal(ObjectType.Res_Food, One<Altar>().product.ObjectType);
             Assert.Equal(1, Goal(TaskType.restore_altar));
             Run("click Altar(Clone)/Obstacle(Clone)");
-            Until(() => Have.food == 10);       // 5 + act_production_altar gives food 5 (S46: not +1)
+            Until(() => Have.food == 10);       // 5 + act_production_altar gives food 5 (not +1)
             Until(() => One<Altar>().product != null);
             Assert.Equal(ObjectType.Res_Wood, One<Altar>().product.ObjectType);
         }
@@ -72,7 +72,7 @@ namespace Game.Tests
             var well = Object.FindObjectsOfType<WaterColumn>().Single(w => w.ObjectType == ObjectType.Obj_Well);
             Run("click well_destroyed");
             Until(() => !well.isDestroyed);
-            Assert.Equal(1, Goal(TaskType.restore_well));   // S5
+            Assert.Equal(1, Goal(TaskType.restore_well));
             Assert.Equal(0, Goal(TaskType.activate_well));
             Run("wait 3", "click well", "wait 1");
             Assert.Contains("Wizard(Clone)/Model: anim cast", Screen());
@@ -113,7 +113,7 @@ namespace Game.Tests
             Assert.DoesNotContain(portals, p => p.Activated);
             Run("wait 2", "click Portal(Clone)");
             Until(() => portals.All(p => p.Activated));
-            Assert.Equal(1, Goal(TaskType.enable_portal));   // S6: once, though the clicked one is a Portal02
+            Assert.Equal(1, Goal(TaskType.enable_portal));   // once, though the clicked one is a Portal02
             Run("wait 3", "click big_portal", "wait 2");
             Assert.Contains(Object.FindObjectsOfType<Worker>(), w => w.transform.position.x > 200f);
         }
@@ -205,7 +205,7 @@ namespace Game.Tests
             Until(() => !Object.FindObjectsOfType<Gremlin>().Any(), 10f);
             Assert.Equal(1, Player.I.achievements[(int)AchievementType.MusicLover]);
             Run("wait 5");
-            Assert.Empty(Object.FindObjectsOfType<Gremlin>());   // S50: no endless respawn
+            Assert.Empty(Object.FindObjectsOfType<Gremlin>());   // no endless respawn
         }
 
         [Fact]
@@ -218,7 +218,7 @@ namespace Game.Tests
             Assert.False(chest.GetComponent<AudioSource>().isPlaying);
             Run("click Continue");
             Assert.True(chest.GetComponent<AudioSource>().isPlaying);
-            Assert.Equal("Run", chest.animator.current);        // S20
+            Assert.Equal("Run", chest.animator.current);
             var before = new ResourcesAmount(Have);
             Run("click chest", "click chest");
             Assert.Equal(before.gem, Have.gem);
@@ -276,7 +276,7 @@ namespace Game.Tests
             Run("click Fishnet_broken", "click TowerCE", "click final_house");
             Until(() => Goal(TaskType.grade_lighthouse) > 0 && Goal(TaskType.grade_flower_altar) > 0 && One<FinalHouse>().CurrentStep == 1, 20f);
             Run("wait 1");
-            Assert.Equal(1, Goal(TaskType.grade_lighthouse));    // S6: once
+            Assert.Equal(1, Goal(TaskType.grade_lighthouse));    // once
             Assert.Equal("Fishnet", Find<tk2dSprite>("FlowerAltarCE(Clone)").SpriteName);
             Run("click final_house_state_1");
             Until(() => One<FinalHouse>().CurrentStep == 2, 15f);
