@@ -70,10 +70,10 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original, null, null); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent, null); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, null, position); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent, position); }
+        public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate(original, null, null); }
+        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate(original, parent, null); }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate(original, null, position); }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Instantiate(original, parent, position); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Instantiate(original, null, position); }
         public static Object Instantiate(Object original) { return Instantiate(original, null, null); }
 
@@ -82,8 +82,7 @@ namespace UnityEngine
             GameObject srcGo = original is Component c ? c.gameObject : original as GameObject;
             if (srcGo == null)
             {
-                Object copy = (Object)original.MemberwiseClone();
-                return copy;
+                return (Object)original.MemberwiseClone();
             }
             var map = new Dictionary<Object, Object>();
             GameObject clone = CloneTree(srcGo, map);
