@@ -31,7 +31,7 @@ namespace TimeManagerEngine
 				yield return www;
 
 
-				logoRender.material.mainTexture = www.texture as Texture2D;  
+				logoRender.material.mainTexture = www.texture;  
 				www.Dispose();
 			}
 			else

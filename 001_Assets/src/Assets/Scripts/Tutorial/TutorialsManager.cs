@@ -72,11 +72,11 @@ namespace TimeManagerEngine
             {
                 if (!Player.I.isGameBought && implementationDescription.targePrefabWithTopBanner != null)
                 {
-                    implementation = ((GameObject)Instantiate(implementationDescription.targePrefabWithTopBanner)).GetComponent<TutorialImplementation>();
+                    implementation = Instantiate(implementationDescription.targePrefabWithTopBanner).GetComponent<TutorialImplementation>();
                 }
                 else
                 {
-                    implementation = ((GameObject)Instantiate(implementationDescription.targetPrefab)).GetComponent<TutorialImplementation>();
+                    implementation = Instantiate(implementationDescription.targetPrefab).GetComponent<TutorialImplementation>();
                 }
                 
                 implementation.transform.parent = this.transform;
