@@ -115,7 +115,7 @@ namespace TimeManagerEngine
             {
                 Player.Instance.NextScene = "MetaMap";
             }
-            else if (Player.I.CurrentLevel == 50)
+            else if (Player.I.CurrentLevel == GameLogicManager.EXTRA_LEVEL_INDEX)
             {
                 Player.Instance.NextScene = Application.loadedLevelName == "Comics10" ? "MetaMapExtra" : "MetaMap";
             }

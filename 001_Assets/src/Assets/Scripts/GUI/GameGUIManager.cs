@@ -252,7 +252,7 @@ namespace TimeManagerEngine {
         }
         else if (mode == 1)
         {
-            if (Player.Instance.CurrentLevel >= 50)
+            if (Player.Instance.CurrentLevel >= GameLogicManager.EXTRA_LEVEL_INDEX)
             {
                 if (Player.I.comicsShowed[9] == 0)
                 {

@@ -58,7 +58,7 @@ namespace TimeManagerEngine
 		public void OnMapConfirmYes_Clicked ()
 		{
 			wqLocalSingletonBehaviour<GameGUIManager>.Instance.windowManager.HideWnd (this, true, false);
-			if (Player.Instance.CurrentLevel >= 50)
+			if (Player.Instance.CurrentLevel >= GameLogicManager.EXTRA_LEVEL_INDEX)
 				wqLocalSingletonBehaviour<GameGUIManager>.Instance.MoveToMetaMapExtra ();
 			else
 				wqLocalSingletonBehaviour<GameGUIManager>.Instance.MoveToMetaMap ();

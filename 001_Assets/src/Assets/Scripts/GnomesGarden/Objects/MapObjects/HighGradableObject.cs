@@ -17,7 +17,7 @@ namespace GnomesGarden.Objects.MapObjects {
             this.CurrentStep = base.additionalInfo_1;
             if (this.CurrentStep > 0)
             {
-                base.spriteObject.SetSprite(base.objectsAtlas, string.Format("{0}{1}{2}", base.spriteObject.CurrentSprite.name, "_state_", this.CurrentStep));
+                base.spriteObject.SetSprite(base.objectsAtlas, string.Format("{0}{1}{2}", base.spriteObject.CurrentSprite.name, STATE_ATTRIBUTE, this.CurrentStep));
             }
             base.spriteObject.ForceCreateCollider();
         }
@@ -38,9 +38,9 @@ namespace GnomesGarden.Objects.MapObjects {
             if (!this.HighestState)
             {
                 this.CurrentStep++;
-                if (!base.spriteObject.CurrentSprite.name.Contains("_state_"))
+                if (!base.spriteObject.CurrentSprite.name.Contains(STATE_ATTRIBUTE))
                 {
-                    base.spriteObject.SetSprite(base.objectsAtlas, string.Format("{0}{1}{2}", base.spriteObject.CurrentSprite.name, "_state_", this.CurrentStep));
+                    base.spriteObject.SetSprite(base.objectsAtlas, string.Format("{0}{1}{2}", base.spriteObject.CurrentSprite.name, STATE_ATTRIBUTE, this.CurrentStep));
                 }
                 else
                 {
