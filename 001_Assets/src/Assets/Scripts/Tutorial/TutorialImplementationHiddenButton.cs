@@ -40,10 +40,10 @@ namespace TimeManagerEngine
         {
             foreach(var hit in Physics.RaycastAll(hiddenButton.position, hiddenButton.forward, 10000))
             {
-                var hillSc = hit.transform.GetComponent<T>();
-                if(hillSc != null)
+                var clickable = hit.transform.GetComponent<T>();
+                if(clickable != null)
                 {
-                    hillSc.SimulateClick();
+                    clickable.SimulateClick();
                     base.Next();
                     break;
                 }

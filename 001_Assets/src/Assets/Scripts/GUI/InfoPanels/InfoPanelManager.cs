@@ -314,9 +314,9 @@ namespace TimeManagerEngine
 			
 			if(obj.IsSleep)
 			{
-				var newResRes = new ResourcesAmount();
-				newResRes.sheepfold = 1;
-				resNeed.AddResources(newResRes);
+				var sheepfoldNeed = new ResourcesAmount();
+				sheepfoldNeed.sheepfold = 1;
+				resNeed.AddResources(sheepfoldNeed);
 			}
 			
 			
