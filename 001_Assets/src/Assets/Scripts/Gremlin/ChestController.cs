@@ -40,7 +40,7 @@ namespace TimeManagerEngine
                 startPos.z = WorkersLayer.z;
                 SetPosition(startPos);
             }
-            temp();
+            StartRunToNextPoint();
 
             AppTimer.I.event_GameTimeScaleChanged += HandleGameTimeScaleChanged;
         }
@@ -89,7 +89,7 @@ namespace TimeManagerEngine
                 m_ChestSource.UnPause();
         }
 
-        void temp()
+        void StartRunToNextPoint()
         {
             if (coroutine_RunToNextPoint != null)
                 StopCoroutine(coroutine_RunToNextPoint);
@@ -162,7 +162,7 @@ namespace TimeManagerEngine
             PathPoint nextPoint = pathPoints[curPathPointInd].point;
             ObjectPathPoint = curPoint;
             curPath = GetPathToPoint(nextPoint);
-            StartRunToObject(temp, curPath, null);
+            StartRunToObject(StartRunToNextPoint, curPath, null);
         }
 
         public void RunToSpawnPoint()

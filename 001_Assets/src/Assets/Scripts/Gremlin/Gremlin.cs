@@ -44,7 +44,7 @@ namespace TimeManagerEngine
 			var pos = pathPoints[0].point.PointPosition;
 			pos.z = BaseMoveableObject.WorkersLayer.z;
 			SetPosition(pos);
-			this.temp();
+			this.StartRunToNextPoint();
 
 			AppTimer.I.event_GameTimeScaleChanged += this.HandleGameTimeScaleChanged;
 
@@ -83,7 +83,7 @@ namespace TimeManagerEngine
 			GameLogicManager.I.SelectObject(this);
 		}
 
-		void temp()
+		void StartRunToNextPoint()
 		{
 			if (this.isWaitingForFireman)
 				return;
@@ -151,7 +151,7 @@ namespace TimeManagerEngine
 			PathPoint nextPoint = pathPoints[curPathPointInd].point;
 			ObjectPathPoint = curPoint;
 			curPath = GetPathToPoint(nextPoint);
-			StartRunToObject(this.temp, curPath, null);
+			StartRunToObject(this.StartRunToNextPoint, curPath, null);
 		}
 
 		public void PrepareForFireman()
