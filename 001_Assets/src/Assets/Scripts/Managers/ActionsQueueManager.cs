@@ -86,7 +86,7 @@ namespace TimeManagerEngine
             {
                 a.gui_checkmark.transform.localPosition = new Vector3(-35,50,-1);
             }
-            else if (target.IsSleep) {
+            else if (target.IsSheep) {
 
                 a.gui_checkmark.transform.localPosition = new Vector3(2.15f, 20f, -73.5f);
             }

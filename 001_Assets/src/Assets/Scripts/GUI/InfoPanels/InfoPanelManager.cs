@@ -312,7 +312,7 @@ namespace TimeManagerEngine
 
             resNeed.AddResources(GameLogicManager.I.GetResourcesAmountForAction(objAction, obj));
 			
-			if(obj.IsSleep)
+			if(obj.IsSheep)
 			{
 				var newResRes = new ResourcesAmount();
 				newResRes.sheepfold = 1;

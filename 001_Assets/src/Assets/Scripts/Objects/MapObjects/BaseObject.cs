@@ -625,7 +625,7 @@ namespace TimeManagerEngine
 				return GameConsts.IsObst_Sleepyhead(objectType); 
 			} 
 		}
-		public bool IsSleep 
+		public bool IsSheep 
 		{ 
 			get 
 			{ 
