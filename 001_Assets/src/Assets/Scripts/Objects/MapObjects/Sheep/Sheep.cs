@@ -63,7 +63,7 @@ namespace Assets.Scripts.Objects.MapObjects
 
             var path = ShortestPath();
 
-            path.sheepFold.AddShip(this);
+            path.sheepFold.AddSheep(this);
 
             GameLogicManager.I.BeforeObjectDestroyed(this);
             ObjectsManager.I.objectsList.Remove(this);

@@ -13,9 +13,9 @@ namespace Assets.Scripts.Objects.MapObjects
             ObjectsManager.I.sheepFolds.Add(this);
         }
 
-        public void AddShip(Sheep ship)
+        public void AddSheep(Sheep sheep)
         {
-            sheps.Add(ship);
+            sheps.Add(sheep);
         }
 
         public bool isRestored
