@@ -67,9 +67,9 @@ namespace TimeManagerEngine {
                 tk2dSpriteAnimator animator = base.gameObject.AddComponent<tk2dSpriteAnimator>();
                 animator.Library = AnimationsLibsManager.I.GetSpriteAnimationForObj(this);
                 animator.playAutomatically = false;
-                bool flag = base.additionalInfo_1 == 1;
-                base.GetComponent<MeshRenderer>().enabled = !flag;
-                if (flag)
+                bool hasKraken = base.additionalInfo_1 == 1;
+                base.GetComponent<MeshRenderer>().enabled = !hasKraken;
+                if (hasKraken)
                 {
                     Transform kraken = UnityEngine.Object.Instantiate<GameObject>(ObjectsManager.I.prefab_kraken).transform;
                     kraken.parent = base.transform;
