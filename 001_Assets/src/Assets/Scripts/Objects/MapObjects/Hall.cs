@@ -57,7 +57,7 @@ namespace TimeManagerEngine {
             if (!(light == null))
             {
                 light.SetActive(isEnabled);
-                Schedule.Action(() => this.ToggleLight(light, !isEnabled), UnityEngine.Random.Range((float)5f, (float)15f), true);
+                Schedule.Action(() => this.ToggleLight(light, !isEnabled), UnityEngine.Random.Range(MinTimeToToggleLight, MaxTimeToToggleLight), true);
             }
         }
 

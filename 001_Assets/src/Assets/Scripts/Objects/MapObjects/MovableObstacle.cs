@@ -37,11 +37,11 @@ namespace Assets.Scripts.Objects.MapObjects {
             this.collider.enabled = active;
             if (active)
             {
-                this.animator.Play("zuzuIdle");
+                this.animator.Play(SHOW_ANIMATION_NAME);
             }
             else
             {
-                this.animator.Play("zuzuHide");
+                this.animator.Play(HIDE_ANIMATION_NAME);
             }
         }
 

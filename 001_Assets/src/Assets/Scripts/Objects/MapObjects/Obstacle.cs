@@ -83,7 +83,7 @@ namespace TimeManagerEngine {
         public void FernOpened()
         {
             AudioManager.I.PlaySound(AudioClipId.sound_fern_opened, 0f);
-            this.fernAnimator.SetBool("IsOpened", true);
+            this.fernAnimator.SetBool(kIsOpenedBoolName, true);
             base.objectPathPoint.PointObjects.Remove(this);
             base.GetComponent<MeshCollider>().enabled = false;
             if (base.objectPathPoint != null)
@@ -102,7 +102,7 @@ namespace TimeManagerEngine {
                 currentTime += AppTimer.I.gameDTime;
                 yield return null;
             }
-            this.fernAnimator.SetBool("IsOpened", false);
+            this.fernAnimator.SetBool(kIsOpenedBoolName, false);
             this.GetComponent<MeshCollider>().enabled = true;
             if (base.objectPathPoint != null)
             {
@@ -118,7 +118,7 @@ namespace TimeManagerEngine {
                 {
                     return false;
                 }
-                return this.fernAnimator.GetBool("IsOpened");
+                return this.fernAnimator.GetBool(kIsOpenedBoolName);
             }
         }
     }
