@@ -206,7 +206,7 @@ namespace TimeManagerEngine
 
         public GameObject GetPrefab(ObjectType objType)
         {
-            if (Player.Instance.CurrentLevel >= 50)
+            if (Player.Instance.CurrentLevel >= GameLogicManager.EXTRA_LEVEL_INDEX)
             {
                 var extraalLevelPrefab = TryGetExtraLevelPrefab(objType);
                 if (extraalLevelPrefab != null)

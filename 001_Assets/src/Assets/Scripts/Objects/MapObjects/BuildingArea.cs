@@ -46,7 +46,7 @@ namespace TimeManagerEngine {
 					break;
 			}
 			if (iconName != null) {
-				if (Player.Instance.CurrentLevel >= 50) {
+				if (Player.Instance.CurrentLevel >= GameLogicManager.EXTRA_LEVEL_INDEX) {
 					SetupForCollectionEdition(iconName);
 				} else {
 					icon.SetSprite(iconName);

@@ -39,9 +39,9 @@ namespace TimeManagerEngine {
 
         public override void Init(ObjectType objType)
         {
-            int typeIndex = ((int)objType) - 43;
+            int typeIndex = ((int)objType) - (int)ObjectType.Obj_Farm01;
             this.farmType = (FarmType)typeIndex;
-            if ((Player.Instance.CurrentLevel >= 50) && (this.farmType == FarmType.pumpkin))
+            if ((Player.Instance.CurrentLevel >= GameLogicManager.EXTRA_LEVEL_INDEX) && (this.farmType == FarmType.pumpkin))
             {
                 this.actualSpriteInfo = this.farmSpritesInfo.Last<FarmSpriteInfo>();
             }
@@ -170,7 +170,7 @@ namespace TimeManagerEngine {
 
         private void SetSprite(string actualInfo)
         {
-            if ((Player.Instance.CurrentLevel >= 50) && (this.farmType == FarmType.pumpkin))
+            if ((Player.Instance.CurrentLevel >= GameLogicManager.EXTRA_LEVEL_INDEX) && (this.farmType == FarmType.pumpkin))
             {
                 this.spriteObject.SetSprite(this.world5Atlas, actualInfo);
             }

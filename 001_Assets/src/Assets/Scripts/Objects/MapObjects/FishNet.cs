@@ -16,7 +16,7 @@ namespace TimeManagerEngine {
         public override void Init(ObjectType objType)
         {
             base.Init(objType);
-            if (Player.Instance.CurrentLevel >= 50)
+            if (Player.Instance.CurrentLevel >= GameLogicManager.EXTRA_LEVEL_INDEX)
             {
                 this.SetupForCollectionEdition("Fishnet_broken");
             }
@@ -29,7 +29,7 @@ namespace TimeManagerEngine {
 
         public void Restore()
         {
-            if (Player.Instance.CurrentLevel >= 50)
+            if (Player.Instance.CurrentLevel >= GameLogicManager.EXTRA_LEVEL_INDEX)
             {
                 this.SetupForCollectionEdition("Fishnet");
             }
@@ -39,7 +39,7 @@ namespace TimeManagerEngine {
             }
             this.spriteObject.ForceCreateCollider();
             this.isRestore = true;
-            if (Player.Instance.CurrentLevel >= 50)
+            if (Player.Instance.CurrentLevel >= GameLogicManager.EXTRA_LEVEL_INDEX)
             {
                 TaskManager.Instance.OnFlowerAltarGrade();
             }

@@ -22,7 +22,7 @@ namespace TimeManagerEngine
              signal.SetActive(true);
             isRestore = true;
 
-            if(Player.Instance.CurrentLevel >= 50)
+            if(Player.Instance.CurrentLevel >= GameLogicManager.EXTRA_LEVEL_INDEX)
                 TaskManager.Instance.OnLightHouseGrade();
         }
     }
