@@ -67,9 +67,9 @@ namespace TimeManagerEngine {
                 tk2dSpriteAnimator animator = base.gameObject.AddComponent<tk2dSpriteAnimator>();
                 animator.Library = AnimationsLibsManager.I.GetSpriteAnimationForObj(this);
                 animator.playAutomatically = false;
-                bool flag = base.additionalInfo_1 == 1;
-                base.GetComponent<MeshRenderer>().enabled = !flag;
-                if (flag)
+                bool hasKraken = base.additionalInfo_1 == 1;
+                base.GetComponent<MeshRenderer>().enabled = !hasKraken;
+                if (hasKraken)
                 {
                     Transform kraken = UnityEngine.Object.Instantiate<GameObject>(ObjectsManager.I.prefab_kraken).transform;
                     kraken.parent = base.transform;
@@ -83,7 +83,7 @@ namespace TimeManagerEngine {
         public void FernOpened()
         {
             AudioManager.I.PlaySound(AudioClipId.sound_fern_opened, 0f);
-            this.fernAnimator.SetBool("IsOpened", true);
+            this.fernAnimator.SetBool(kIsOpenedBoolName, true);
             base.objectPathPoint.PointObjects.Remove(this);
             base.GetComponent<MeshCollider>().enabled = false;
             if (base.objectPathPoint != null)
@@ -102,7 +102,7 @@ namespace TimeManagerEngine {
                 currentTime += AppTimer.I.gameDTime;
                 yield return null;
             }
-            this.fernAnimator.SetBool("IsOpened", false);
+            this.fernAnimator.SetBool(kIsOpenedBoolName, false);
             this.GetComponent<MeshCollider>().enabled = true;
             if (base.objectPathPoint != null)
             {
@@ -118,7 +118,7 @@ namespace TimeManagerEngine {
                 {
                     return false;
                 }
-                return this.fernAnimator.GetBool("IsOpened");
+                return this.fernAnimator.GetBool(kIsOpenedBoolName);
             }
         }
     }
