@@ -332,7 +332,7 @@ namespace TimeManagerEngine
             addResources.stone = levelData.start_condition.stone;
             addResources.gem = levelData.start_condition.gem;
 
-            Player.I.AddResources(addResources, (BaseMapObject)null);
+            Player.I.AddResources(addResources, null);
         }
 
         public bool IsBuildingPresent(ObjectType objType)

@@ -14,7 +14,7 @@ namespace G.Environment {
             AnimatedEnvObjectRecord record = UDB.RuntimeInstance.GetTable<AnimatedEnvObjectRecord>().Records.FirstOrDefault(animatedObject => animatedObject.ObjectType == this.objectType);
             if (record != null && record.Prefab != null)
             {
-                this.animatedObject = GameObject.Instantiate(record.Prefab) as GameObject;
+                this.animatedObject = GameObject.Instantiate(record.Prefab);
                 this.animatedObject.transform.SetParent(this.transform);
                 this.animatedObject.transform.localPosition = Vector3.zero;
                 this.animatedObject.transform.localScale = Vector3.one;

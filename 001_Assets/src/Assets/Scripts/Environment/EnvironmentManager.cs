@@ -45,11 +45,11 @@ namespace TimeManagerEngine
 
                 if (((EnvironmentType)obj.type).ToString().Contains(ANIMATED_OBJECT_ATTRIBUTE))
                 {
-                    tempGameObj = Instantiate(animatedEnvObjectPrefab, tempPos, Quaternion.identity) as GameObject;
+                    tempGameObj = Instantiate(animatedEnvObjectPrefab, tempPos, Quaternion.identity);
                 }
                 else
                 {
-                    tempGameObj = Instantiate(baseEnvObjectPrefab, tempPos, Quaternion.identity) as GameObject;
+                    tempGameObj = Instantiate(baseEnvObjectPrefab, tempPos, Quaternion.identity);
                 }
 
                 tempGameObj.transform.parent = this.transform;

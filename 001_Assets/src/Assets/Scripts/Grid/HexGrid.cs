@@ -110,10 +110,10 @@ namespace TimeManagerEngine
             {
                 gridCell = grid_cells[i];
 
-                posOffset = (float)gridCell.index_i * rowsOffset + (float)gridCell.index_j * columnsOffset;
+                posOffset = gridCell.index_i * rowsOffset + gridCell.index_j * columnsOffset;
                 posOffset.z = GridZ;
 
-                cell = Instantiate(cellPrefab) as HexCell;
+                cell = Instantiate(cellPrefab);
                 cell.transform.parent = this.gameObject.transform;
                 cell.transform.position = posOffset;
                 cell.row = gridCell.index_i;
@@ -123,7 +123,7 @@ namespace TimeManagerEngine
                 cells[cell.row][cell.column] = cell;
             }
 
-            posOffset = (float)(rowsCount - 1) * rowsOffset + (float)(columnsCount - 1) * columnsOffset;
+            posOffset = (rowsCount - 1) * rowsOffset + (columnsCount - 1) * columnsOffset;
             posOffset = posOffset / (-2f);
             posOffset.z = GridZ;
             transform.position = posOffset;
