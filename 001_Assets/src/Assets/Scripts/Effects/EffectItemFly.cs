@@ -49,9 +49,7 @@ namespace TimeManagerEngine
 
 		private static Vector3 GetCurveValue(Vector3 _p0, Vector3 _p1, Vector3 _p2, float _t)
 		{
-			Vector3 A = ((_p0 * ((1.0f - _t) * (1.0f - _t))) + (_p1 * (2.0f * _t * (1.0f - _t)))) + (_p2 * (_t * _t));
-
-			return A;
+			return ((_p0 * ((1.0f - _t) * (1.0f - _t))) + (_p1 * (2.0f * _t * (1.0f - _t)))) + (_p2 * (_t * _t));
 		}
 	}
 }

@@ -31,17 +31,14 @@ namespace ValviLix.UnityDatabase.Tables
             var index = records.IndexOf(record);
             if(index < 0)
             {
-                record = null;
-                return record;
+                return null;
             }
 
             // Increment by one
             index++;
 
             // Get record by that index
-            record = records.ElementAtOrDefault(index);
-
-            return  record;
+            return records.ElementAtOrDefault(index);
         }
 
         public IEnumerable<TRecord> Records => records;
