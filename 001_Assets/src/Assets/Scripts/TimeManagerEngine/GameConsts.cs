@@ -314,21 +314,21 @@ namespace TimeManagerEngine
             {
                 return ObjectType.Obj_None;
             }
-            string str = type.ToString();
-            string s = str.Substring(str.Length - 2, 2);
-            string str3 = str.Substring(0, str.Length - 2);
-            int result = 0;
-            if (!int.TryParse(s, out result))
+            string typeName = type.ToString();
+            string levelText = typeName.Substring(typeName.Length - 2, 2);
+            string baseName = typeName.Substring(0, typeName.Length - 2);
+            int level = 0;
+            if (!int.TryParse(levelText, out level))
             {
                 return ObjectType.Obj_None;
             }
-            ObjectType none = ObjectType.Obj_None;
-            string str4 = str3 + (++result).ToString("D2");
-            if (Enum.IsDefined(typeof(ObjectType), str4))
+            ObjectType upgradeType = ObjectType.Obj_None;
+            string upgradeName = baseName + (++level).ToString("D2");
+            if (Enum.IsDefined(typeof(ObjectType), upgradeName))
             {
-                none = (ObjectType) Enum.Parse(typeof(ObjectType), str4);
+                upgradeType = (ObjectType) Enum.Parse(typeof(ObjectType), upgradeName);
             }
-            return none;
+            return upgradeType;
         }
 
         public static int UpdateObjType(int oldObjType)
