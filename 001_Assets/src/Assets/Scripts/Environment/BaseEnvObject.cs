@@ -24,7 +24,7 @@ namespace TimeManagerEngine
 			}
 			else
 			{
-				spriteEnvObject.SetSprite(Player.Instance.CurrentLevel >= 50 && objectType.ToString().Contains("world5") ? objectsEnvAtlasWorld5 : objectsEnvAtlas, GetSpriteName(objType));
+				spriteEnvObject.SetSprite(Player.Instance.CurrentLevel >= GameLogicManager.EXTRA_LEVEL_INDEX && objectType.ToString().Contains("world5") ? objectsEnvAtlasWorld5 : objectsEnvAtlas, GetSpriteName(objType));
 				GetComponent<Renderer>().enabled = true;
 			}
 		}

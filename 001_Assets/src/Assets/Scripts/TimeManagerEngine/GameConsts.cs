@@ -458,7 +458,7 @@ namespace TimeManagerEngine
                     return "game_hnt_goal_object06";
 
                 case ObjectType.Obj_FishNet:
-                    if (Player.Instance.CurrentLevel < 50)
+                    if (Player.Instance.CurrentLevel < GameLogicManager.EXTRA_LEVEL_INDEX)
                     {
                         return "game_hnt_goal_object07";
                     }
