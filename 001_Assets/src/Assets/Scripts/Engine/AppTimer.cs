@@ -51,9 +51,9 @@ namespace TimeManagerEngine
             gameTime = Time.time;
         }
 
-        public void RollBackTime(float timeScale)
+        public void RollBackTime(float time)
         {
-            gameTime -= timeScale;
+            gameTime -= time;
         }
         
         private void Update()
