@@ -5,7 +5,7 @@ namespace TimeManagerEngine
 	public class ResourcesAmount
 	{
 		private int i;
-		private int[] resources = new int[9];
+		private int[] resources = new int[(int)ResourceType.Res_MaxIndex];
 
 		public ResourcesAmount()
 		{
@@ -13,7 +13,7 @@ namespace TimeManagerEngine
 		}
 		public ResourcesAmount(ResourcesAmount clone) : this()
 		{
-			for (i = 0; i < 9; i++)
+			for (i = 0; i < (int)ResourceType.Res_MaxIndex; i++)
 			{
 				resources[i] = clone[i];
 			}
@@ -48,7 +48,7 @@ namespace TimeManagerEngine
 
 		public void Clear()
 		{
-			for (i = 0; i < 9; i++)
+			for (i = 0; i < (int)ResourceType.Res_MaxIndex; i++)
 			{
 				resources[i] = 0;
 			}
@@ -56,7 +56,7 @@ namespace TimeManagerEngine
 
 		public bool IsEnoughResources(ResourcesAmount resourcesToDecrease, bool ignoreWorkers = false)
 		{
-			for (i = 0; i < 9; i++)
+			for (i = 0; i < (int)ResourceType.Res_MaxIndex; i++)
 			{
 				if (resources[i] < resourcesToDecrease[i])
 				{
@@ -78,7 +78,7 @@ namespace TimeManagerEngine
 
 		public void AddResources(ResourcesAmount resourcesToAdd)
 		{
-			for (i = 0; i < 9; i++)
+			for (i = 0; i < (int)ResourceType.Res_MaxIndex; i++)
 			{
 				resources[i] += resourcesToAdd[i];
 			}
@@ -88,7 +88,7 @@ namespace TimeManagerEngine
 		{
 			if (IsEnoughResources(resourcesToDecrease) || forced)
 			{
-				for (i = 0; i < 9; i++)
+				for (i = 0; i < (int)ResourceType.Res_MaxIndex; i++)
 				{
 					resources[i] -= resourcesToDecrease[i];
 				}
@@ -108,7 +108,7 @@ namespace TimeManagerEngine
 
 		public ResourcesAmount ResetAllButWorkers()
 		{
-			for (i = 0; i < 9; i++)
+			for (i = 0; i < (int)ResourceType.Res_MaxIndex; i++)
 			{
 				if (i != (int)ResourceType.Res_Worker && i != (int)ResourceType.Res_Fireman && i != (int)ResourceType.Res_Wizard && i != (int)ResourceType.Res_Humorist)
 				{

@@ -60,7 +60,7 @@ namespace TimeManagerEngine
 
 			// передаём иконку выгоды в иконку выгоды интерфейса
 			counter = 0;
-            for (i = 0; i < 9; i++)
+            for (i = 0; i < (int)ResourceType.Res_MaxIndex; i++)
             {
 				if (give[i] > 0)
 				{
@@ -76,12 +76,12 @@ namespace TimeManagerEngine
 
 			// пропускаем нулевые значения в инициализации иконок
 			resIndexes.Clear();
-			for (i = 0; i < 9; i++)
+			for (i = 0; i < (int)ResourceType.Res_MaxIndex; i++)
 			{
 				if (need[i] > 0)
 				{
 					// Эти ресурсы помещаем в начало очереди
-					if ((i == 4) || (i == 5) || (i == 6)) resIndexes.Insert(0, i); else resIndexes.Add(i);
+					if ((i == (int)ResourceType.Res_Worker) || (i == (int)ResourceType.Res_Fireman) || (i == (int)ResourceType.Res_Wizard)) resIndexes.Insert(0, i); else resIndexes.Add(i);
 				}
 			}
 			

@@ -431,7 +431,7 @@ namespace TimeManagerEngine
 			// вычисляем сколько окон нам нужно (количество маленьких окошек)
 			counter = 0;
 
-            for (i = 0; i < 9; i++)
+            for (i = 0; i < (int)ResourceType.Res_MaxIndex; i++)
 			{
 				if (resNeed[i] > 0)
 				{
