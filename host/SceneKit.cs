@@ -32,7 +32,7 @@ namespace Host
             var item = Make<tk2dUIItem>(name, parent);
             item.sendMessageTarget = target.gameObject;
             item.SendMessageOnClickMethodName = method;
-            item.gameObject.AddComponent<tk2dSprite>().SetSprite((tk2dSpriteCollectionData)null, "btn_" + name.ToLowerInvariant());
+            item.gameObject.AddComponent<tk2dSprite>().SetSprite(null, "btn_" + name.ToLowerInvariant());
             return item;
         }
 
@@ -40,7 +40,7 @@ namespace Host
         public static tk2dSprite Sprite(string name, Transform parent, string sprite, bool active = true)
         {
             var s = Make<tk2dSprite>(name, parent, active);
-            s.SetSprite((tk2dSpriteCollectionData)null, sprite);
+            s.SetSprite(null, sprite);
             return s;
         }
 

@@ -40,7 +40,7 @@ namespace Host
                 }
             var production = new[] { objects.prefabs_mills, objects.prefabs_sawmills, objects.prefabs_quarries, objects.prefabs_mines };
             foreach (GameObject go in houseLists.Concat(production).SelectMany(l => l))
-                go.GetComponent<BaseObject>().spriteObject.SetSprite((tk2dSpriteCollectionData)null, go.name.ToLowerInvariant());
+                go.GetComponent<BaseObject>().spriteObject.SetSprite(null, go.name.ToLowerInvariant());
             for (int k = 0; k < 4; k++)
                 foreach (GameObject go in production[k])
                 {
@@ -69,7 +69,7 @@ namespace Host
             Upgradeable(objects.prefabs_devocotes);
 
             var hall = MapObject<Hall>("Hall");
-            hall.spriteObject.SetSprite((tk2dSpriteCollectionData)null, "market_hall");
+            hall.spriteObject.SetSprite(null, "market_hall");
             hall.tradePanel = Sprite("TradePanel", hall.transform, "trade_panel", false).gameObject;
             hall.lbl_title = Text("Title", hall.tradePanel.transform);
             GameIconView Icon(string name) { var icon = Make<GameIconView>(name, hall.tradePanel.transform); icon.iconSprite = icon.GetComponent<tk2dSprite>(); return icon; }
@@ -103,7 +103,7 @@ namespace Host
 
             objects.prefab_stoneHeadge = MapObject<Stoneheadge>("Stonehenge", 2).gameObject;
             var magicTree = MapObject<MagicTree>("MagicTree", 2);
-            magicTree.spriteObject.SetSprite((tk2dSpriteCollectionData)null, "magic_tree");
+            magicTree.spriteObject.SetSprite(null, "magic_tree");
             magicTree.m_Animator = Panel("Animation", magicTree.transform, "magic_tree_restore");
             objects.prefab_magicTree = magicTree.gameObject;
 
@@ -125,7 +125,7 @@ namespace Host
             statue.signal = Sprite("Shine", statue.transform, "statue_shine", false).gameObject;
             objects.prefab_statue = statue.gameObject;
             var castle = MapObject<Castle>("Castle", 3);
-            castle.spriteObject.SetSprite((tk2dSpriteCollectionData)null, "castle");
+            castle.spriteObject.SetSprite(null, "castle");
             castle.m_Particles = Sprite("Particles", castle.transform, "castle_sparkles", false).gameObject;
             objects.prefab_castle = castle.gameObject;
         }

@@ -49,11 +49,11 @@ namespace Host
             foreach (UIBoostItem item in ui.GetComponentsInChildren<UIBoostItem>(true))
             {
                 item.sprite_background = Make<tk2dSprite>("Background", item.transform);
-                item.sprite_background.SetSprite((tk2dSpriteCollectionData)null, "boost_ready");
+                item.sprite_background.SetSprite(null, "boost_ready");
                 item.sprite_active = Make<tk2dSprite>("Active", item.transform, false);
-                item.sprite_active.SetSprite((tk2dSpriteCollectionData)null, "boost_working");
+                item.sprite_active.SetSprite(null, "boost_working");
                 item.sprite_coolDownLine = Make<tk2dSprite>("CooldownLine", item.transform, false);
-                item.sprite_coolDownLine.SetSprite((tk2dSpriteCollectionData)null, "boost_cooldown");
+                item.sprite_coolDownLine.SetSprite(null, "boost_cooldown");
                 item.workTimeProgressBar = Make<tk2dUIProgressBar>("WorkTime", item.transform, false);
             }
 
@@ -68,7 +68,7 @@ namespace Host
             var effects = managers.GetComponentInChildren<EffectManager>();
             foreach (var field in typeof(EffectManager).GetFields().Where(f => f.FieldType == typeof(GameObject)))
                 if (field.GetValue(effects) is GameObject prefab && prefab.GetComponent<tk2dBaseSprite>() == null)
-                    prefab.AddComponent<tk2dSprite>().SetSprite((tk2dSpriteCollectionData)null, "fx_" + prefab.name.Substring("Effect".Length).ToLowerInvariant());
+                    prefab.AddComponent<tk2dSprite>().SetSprite(null, "fx_" + prefab.name.Substring("Effect".Length).ToLowerInvariant());
         }
     }
 }

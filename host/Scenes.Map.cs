@@ -123,7 +123,7 @@ namespace Host
             for (int i = 1; i <= 3; i++)
             {
                 var picture = Make<tk2dSprite>("Panel" + i, holder.transform);
-                picture.SetSprite((tk2dSpriteCollectionData)null, "comics" + number.ToString("D2") + "_" + i);
+                picture.SetSprite(null, "comics" + number.ToString("D2") + "_" + i);
                 picture.transform.localPosition = new Vector3(1366f * (i - 1), 0f, 0f);
                 panels.Add(picture.gameObject);
             }

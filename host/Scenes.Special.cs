@@ -17,7 +17,7 @@ namespace Host
             T Special<T>(string name, string sprite, int workPoints = 1) where T : BaseObject
             {
                 T obj = MapObject<T>(name, workPoints);
-                obj.spriteObject.SetSprite((tk2dSpriteCollectionData)null, sprite);
+                obj.spriteObject.SetSprite(null, sprite);
                 return obj;
             }
             Animator Clips(GameObject go, params AnimationClip[] clips)

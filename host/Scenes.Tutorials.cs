@@ -42,7 +42,7 @@ namespace Host
             Transform Hidden(TutorialImplementation tutorial, int step, float x, float y)
             {
                 Transform hidden = Hand(tutorial, step, "OnHiddenButtonClick", x, y, "HiddenButton");
-                hidden.GetComponent<tk2dSprite>().SetSprite((tk2dSpriteCollectionData)null, "");
+                hidden.GetComponent<tk2dSprite>().SetSprite(null, "");
                 return hidden;
             }
             Transform Arrow(Transform parent)
