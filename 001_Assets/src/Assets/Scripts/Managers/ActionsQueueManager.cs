@@ -68,7 +68,7 @@ namespace TimeManagerEngine
             a.target = target;
             a.action = actType;
 
-            a.gui_checkmark = (GameObject)Instantiate(prefab_checkmark);
+            a.gui_checkmark = Instantiate(prefab_checkmark);
             a.gui_checkmark.transform.parent = target.transform;
             if (target.IsGremlin)
             {
@@ -196,7 +196,7 @@ namespace TimeManagerEngine
                         if (actionsInProgress.FirstOrDefault(a => a == curAction) == null)
                         {
                             actionsInProgress.Add(curAction);
-                            curAction.gui_circle = (GameObject)Instantiate(prefab_circle);
+                            curAction.gui_circle = Instantiate(prefab_circle);
                             curAction.gui_circle.transform.parent = curAction.target.transform;
                             curAction.gui_circle.transform.localPosition = new Vector3(0, 0, -0.5f);
                             curAction.gui_circle.transform.parent = curAction.gui_checkmark.transform;

@@ -139,7 +139,7 @@ namespace TimeManagerEngine
 
                 GameObject prefab = GetPrefab((ObjectType) o.type);
 
-                go = (GameObject) GameObject.Instantiate(prefab, position, Quaternion.identity);
+                go = GameObject.Instantiate(prefab, position, Quaternion.identity);
                 go.transform.parent = transform;
 
                 obj = go.GetComponent<BaseObject>();
@@ -760,7 +760,7 @@ namespace TimeManagerEngine
         {
             GameObject prefab = GetPrefab(objType);
 
-            GameObject go = (GameObject) GameObject.Instantiate(prefab, insteadOf.transform.position, Quaternion.identity);
+            GameObject go = GameObject.Instantiate(prefab, insteadOf.transform.position, Quaternion.identity);
             go.transform.parent = transform;
 
             var obj = go.GetComponent<BaseObject>();

@@ -26,7 +26,7 @@ namespace TimeManagerEngine
 
 		public void SpawnCastEffect()
 		{
-			ParticleSystem obj = (GameObject.Instantiate(effect_cast.gameObject) as GameObject).GetComponent<ParticleSystem>();
+			ParticleSystem obj = GameObject.Instantiate(effect_cast.gameObject).GetComponent<ParticleSystem>();
 			if (target == null)
 			{
 				needToStopWork = true;

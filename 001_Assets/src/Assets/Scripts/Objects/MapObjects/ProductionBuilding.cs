@@ -194,7 +194,7 @@ namespace TimeManagerEngine
 
             loc.z -= 9.5f;
 
-            GameObject res = Instantiate(resPrefab, loc, Quaternion.identity) as GameObject;
+            GameObject res = Instantiate(resPrefab, loc, Quaternion.identity);
             res.transform.parent = transform;
             product = res.GetComponent<BaseObject>();
             product.ObjectID = Mathf.Abs(res.GetHashCode());
