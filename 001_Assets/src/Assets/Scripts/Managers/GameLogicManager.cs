@@ -627,7 +627,7 @@ namespace TimeManagerEngine
             {
                 GardenTree gardenTreeObj = obj as GardenTree;
 
-                if ((int)gardenTreeObj.state == (int)GardenTree.State.bed)
+                if (gardenTreeObj.state == GardenTree.State.bed)
                 {
                     res = ActionType.Act_Obj_Build;
                 }

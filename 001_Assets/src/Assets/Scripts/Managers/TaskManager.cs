@@ -295,7 +295,7 @@ namespace TimeManagerEngine
 			{
 				if (resoursesIndexes.ContainsKey(i))
 				{
-					taskHaveAmount[i] = Player.I.ResourcesHave[(int)resoursesIndexes[i]];
+					taskHaveAmount[i] = Player.I.ResourcesHave[resoursesIndexes[i]];
 					event_taskChanged?.Invoke();
 				}
 			}

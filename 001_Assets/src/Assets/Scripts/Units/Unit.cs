@@ -58,11 +58,11 @@ namespace TimeManagerEngine
 		protected override void Start()
 		{
 			base.Start();
-			if ((bool)effect_stun)
+			if (effect_stun)
 			{
 				effect_stun.SetActive(false);
 			}
-			if((bool)effect_speedBoost)
+			if(effect_speedBoost)
 			{
 				effect_speedBoost.GetComponent<TrailRenderer>().time = 0.1f;
 				if(BoostsManager.I.boosts != null)
@@ -70,7 +70,7 @@ namespace TimeManagerEngine
 					effect_speedBoost.SetActive(BoostsManager.I.boosts[BoostsManager.BoostType.MovementSpeed].isWorking);
 				}
             }
-			if((bool)effect_slowDown)
+			if(effect_slowDown)
 			{
 				effect_slowDown.SetActive(false);
 			}
