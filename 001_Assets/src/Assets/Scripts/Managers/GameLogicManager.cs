@@ -549,9 +549,7 @@ namespace TimeManagerEngine
 
             if (action == ActionType.Act_Obj_Upgrade)
             {
-                ResourcesAmount reward = new ResourcesAmount() { };
-
-                return reward;
+                return new ResourcesAmount();
             }
 
             // остальные виды действий

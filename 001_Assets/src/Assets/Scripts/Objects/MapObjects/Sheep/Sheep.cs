@@ -52,9 +52,7 @@ namespace Assets.Scripts.Objects.MapObjects
                 });
             }
 
-            var path = paths.OrderBy(p => p.pathInfo.length).FirstOrDefault();
-
-            return path;
+            return paths.OrderBy(p => p.pathInfo.length).FirstOrDefault();
         }
 
         public void RunToSheepfold()
