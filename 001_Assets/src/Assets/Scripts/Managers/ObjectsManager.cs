@@ -732,15 +732,13 @@ namespace TimeManagerEngine
             {
                 if (obj.IsBigPortal || obj.IsGrandmaHouse || obj.IsMushroom || obj.IsFinalBuilding)
                 {
-                    HighGradableObject temp = (HighGradableObject)obj;
-                    temp.Upgrade();
+                    ((HighGradableObject)obj).Upgrade();
                 }
             }
 
             if (action == ActionType.Act_Obj_Work && obj.UnactiveWell)
             {
-                WaterColumn temp = (WaterColumn)obj;
-                temp.Activate();
+                ((WaterColumn)obj).Activate();
                 reward = null;
             }
         }
