@@ -343,7 +343,7 @@ namespace TimeManagerEngine
         }
 
         [ContextMenu("TEMP")]
-        public void temp()
+        public void MarkMeshVertices()
         {
             for (int i = 0; i < mesh.vertices.Length; i++)
             {
